@@ -1,0 +1,60 @@
+using UnityEngine;
+using System.Text;
+using System.Security.Cryptography;
+using System.IO;
+using System;
+
+public class AES256Cipher : MonoSingleton <AES256Cipher>
+{
+	//AES 256 인코딩 / 디코딩
+	//AES 256 CIPHER 비트/Base64 처리
+	private static string XMLSecurityKey = "REPLACE_WITH_32_BYTE_SECRET_KEY_";
+
+	public string AES_encrypt(string Input)
+	{
+		var aes = new RijndaelManaged();
+		aes.KeySize = 256;
+		aes.BlockSize = 128; //128bit 
+		aes.Mode = CipherMode.CBC;
+		aes.Padding = PaddingMode.PKCS7;
+		aes.Key = Encoding.UTF8.GetBytes(XMLSecurityKey); //싸이퍼 키 
+		aes.IV = new byte[16];
+
+		var encrypt = aes.CreateEncryptor(aes.Key, aes.IV);
+		byte[] xBuff = null;
+		using (var ms = new MemoryStream())
+		{
+			using (var cs = new CryptoStream(ms, encrypt, CryptoStreamMode.Write))
+			{
+				byte[] xXml = Encoding.UTF8.GetBytes(Input);
+				cs.Write(xXml, 0, xXml.Length);
+			}
+			xBuff = ms.ToArray();
+		}
+		return Convert.ToBase64String(xBuff);
+	}
+
+	public string AES_decrypt(string Input)
+	{
+		var aes = new RijndaelManaged();
+		aes.KeySize = 256;
+		aes.BlockSize = 128; //128bit 
+		aes.Mode = CipherMode.CBC;
+		aes.Padding = PaddingMode.PKCS7;
+		aes.Key = Encoding.UTF8.GetBytes(XMLSecurityKey); //싸이퍼 키 
+		aes.IV = new byte[16];
+
+		var decrypt = aes.CreateDecryptor();
+		byte[] xBuff = null;
+		using (var ms = new MemoryStream())
+		{
+			using (var cs = new CryptoStream(ms, decrypt, CryptoStreamMode.Write))
+			{
+				byte[] xXml = Convert.FromBase64String(Input);
+				cs.Write(xXml, 0, xXml.Length);
+			}
+			xBuff = ms.ToArray();
+		}
+		return Encoding.UTF8.GetString(xBuff);
+	}
+}

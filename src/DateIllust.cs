@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class DateIllust : MonoBehaviour
+{
+	
+	public DateStory_Event mDateStoryEvent;
+	
+	/// <summary>
+	/// 1 turns the illustration on, 2 turns it off, and any other value does nothing.
+	/// </summary>
+	public void objectOnOff(int flag){
+		if(flag == 1){ // ON
+			mDateStoryEvent.illustOnByObjectOnOff();
+		}else if(flag == 2){ // OFF
+			mDateStoryEvent.illustOffByObjectOnOff();
+		}
+	}
+	
+}

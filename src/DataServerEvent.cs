@@ -12,6 +12,15 @@ public class DataServerEvent
 
     }
 
+    public DataServerEvent(string appId, string evtId, string evtName, string evtStartTime, string evtEndTime)
+    {
+        this.appId = appId;
+        this.evtId = evtId;
+        this.evtName = evtName;
+        this.evtStartTime = evtStartTime;
+        this.evtEndTime = evtEndTime;
+    }
+
     /// <summary>
     /// Every key is read by indexing, so a response missing one of them fails here instead of
     /// leaving a default value.

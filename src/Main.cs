@@ -340,7 +340,7 @@ public class Main : MonoSingleton<Main>
 	/// Only records the request; the actual unload and load happen on the next Update through
 	/// StartLoadFade.
 	/// </summary>
-	public void onNextScene(SCENELIST cur_scene, bool fadeFlag, float duration = 0.5f)
+	public void onNextScene(SCENELIST cur_scene, bool fadeFlag = true, float duration = 0.5f)
 	{
 		StartCoroutine(titleBarOnOff(cur_scene, fadeFlag));
 		mCur_scene = cur_scene;

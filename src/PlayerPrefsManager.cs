@@ -46,6 +46,7 @@ public class PlayerPrefsManager : MonoSingleton<PlayerPrefsManager> {
 	public string HIDDEN_STORY_OPEN = "hidden_story_open"; 	// 스토리 하든
 	public string ENDING_MEN = "ending_men";
 	public string KAKAO_YELLOW_KEY = "kakao_yellow_key";
+	public string JAEHA_INFO = "jaeha_info";
 	public readonly string SPECIAL_PACKAGE_KEY = "special_package_key";
 	public readonly string SPECIAL_PACKAGE_POPUP_KEY = "special_package_popup_key";
 	public readonly string SPECIAL_PACKAGE_POPUP_TODAY_KEY = "special_package_popup_today_key";

@@ -71,7 +71,7 @@ public class Popup : EventManagerSingleTone<Popup> {
         }
     }
 
-    public void OpenPopUP(string objName, string text, CALLBACK callback, object caller, bool twoBtn = false)
+    public void OpenPopUP(string objName, string text = null, CALLBACK callback = null, object caller = null, bool twoBtn = false)
     {
         checkGameobject = checkGameObject(objName);
         if(checkGameobject==null){

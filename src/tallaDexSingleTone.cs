@@ -67,6 +67,13 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 
 
 
+//MonoSingleton의 다른 이름 (TimeEventManager)
+public abstract class Singleton<T> : MonoSingleton<T> where T : MonoSingleton<T>
+{
+}
+
+
+
 public class EventManagerSingleTone<T> : tallaDexSingleTone<T> where T : tallaDexSingleTone<T>
 {
 	public virtual void OnCreate(GameObject gui) {}

@@ -146,6 +146,23 @@ public class TimeEventManager : Singleton<TimeEventManager>{
             }
         }
     }
+    /// <summary>
+    /// A direct field of json as text (numbers as written); "0" when it is absent or empty, as
+    /// WWWNetwork.GetJsonField answers.
+    /// </summary>
+    private string getJsonField(JSONObject json, string field){
+        string result = string.Empty;
+        if(json != null){
+            JSONObject obj = json.GetField(field);
+            if(obj != null)
+                result = obj.str;
+        }
+        if(string.IsNullOrEmpty(result)){
+            result = "0";
+        }
+        return result;
+    }
+
     private IEnumerator Reward_Process(List<DataServerEvent> eventList){
         yield return new WaitForEndOfFrame();
         for(int i=0; i<eventList.Count; i++){

@@ -1222,6 +1222,7 @@ namespace UnityEngine
 
 	public class Renderer : Component { public bool enabled = true; }
 	public class Collider2D : Behaviour { }
+	public class GUIText : Behaviour { public string text = ""; }
 	public class BoxCollider2D : Collider2D { }
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute { }

@@ -66,6 +66,19 @@ public abstract class World : IDisposable
 		return MainScene.Label<T>(path, parent.transform);
 	}
 
+	/// <summary>Runs frames until the condition holds, waiting in real time for what runs outside the loop (HTTP); false after the seconds given.</summary>
+	protected static bool WaitFor(Func<bool> condition, double seconds = 10)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (clock.Elapsed.TotalSeconds > seconds) return false;
+			PlayerLoop.Frame();
+			System.Threading.Thread.Sleep(2);
+		}
+		return true;
+	}
+
 	protected static void NoScriptErrors()
 	{
 		Assert.True(PlayerLoop.Exceptions.Count == 0, string.Join("\n", PlayerLoop.Exceptions.Select(e => e.ToString())));

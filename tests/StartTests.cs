@@ -1,0 +1,103 @@
+using System;
+using System.Globalization;
+using com.adgather;
+using UnityEngine;
+using Xunit;
+
+public class StartTests : World
+{
+	private static bool Loaded(Main.SCENELIST scene)
+	{
+		GameObject root = GameObject.Find(scene.ToString());
+		return root != null && root.CompareTag("SCENE") && !Main.mBtnClickOff;
+	}
+
+	private static void Go(Main main, Main.SCENELIST scene)
+	{
+		main.onNextScene(scene, true);
+		Assert.True(PlayerLoop.RunUntil(() => Loaded(scene)), scene.ToString());
+	}
+
+	private static void Back()
+	{
+		Input.PressKey(KeyCode.Escape);
+		PlayerLoop.Frame();
+	}
+
+	[Fact]
+	public void MainStartsWithServerTimeAdsBillingAndTheIntroScene()
+	{
+		using (new ServerStandIn())
+		{
+			Main main = StartMain();
+
+			Assert.True(WaitFor(() => Main.serverTime != string.Empty));
+			DateTime first = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			Assert.True(Math.Abs((first - DateTime.Now).TotalMinutes) < 1);
+			PlayerLoop.RunSeconds(3f);
+			DateTime later = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			Assert.InRange((later - first).TotalSeconds, 2, 4);
+
+			Assert.True(Loaded(Main.SCENELIST.scene_intro));
+			Assert.False(main.titleBar.activeSelf);
+			Assert.True(BC21ADLib.Inited);
+			Assert.True(BecomeInappManager.Inited);
+			Assert.True(ZucksADManager.BannerShown);
+
+			Input.Tap(new Vector3(100, 200, 0));
+			PlayerLoop.Frame();
+			Assert.Single(GameObject.FindObjectsOfType(typeof(ParticleSystem)), o => ((Component)o).name == "ClickParticle(Clone)");
+			NoScriptErrors();
+		}
+	}
+
+	[Fact]
+	public void HistoryKeepsLastingScenesAndBackReturnsThroughThem()
+	{
+		Main main = StartMain();
+		Back();
+		PlayerLoop.Run(20);
+		Assert.True(Loaded(Main.SCENELIST.scene_intro));
+
+		Go(main, Main.SCENELIST.scene_home);
+		Go(main, Main.SCENELIST.scene_story_map);
+		Go(main, Main.SCENELIST.scene_prologue);
+		Go(main, Main.SCENELIST.scene_diary);
+		Go(main, Main.SCENELIST.scene_charm);
+		Assert.Null(GameObject.Find("scene_diary"));
+
+		Back();
+		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_diary)));
+		Back();
+		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_story_map)), "the prologue never enters history");
+
+		Go(main, Main.SCENELIST.scene_diary);
+		Go(main, Main.SCENELIST.scene_charm);
+		main.onFindScene(Main.SCENELIST.scene_home, true);
+		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_home)));
+		Back();
+		PlayerLoop.Run(40);
+		Assert.True(Loaded(Main.SCENELIST.scene_home), "nothing is left under home");
+		NoScriptErrors();
+	}
+
+	[Fact]
+	public void BackClosesAnOpenPopupBeforeLeavingTheScene()
+	{
+		Main main = StartMain();
+		Go(main, Main.SCENELIST.scene_home);
+		Go(main, Main.SCENELIST.scene_diary);
+		bool? answer = null;
+		main.popup.OpenPopUP("notice", "text", (ok, caller) => answer = ok, null, true);
+
+		Back();
+		PlayerLoop.Run(20);
+		Assert.False(main.popup.notice.activeSelf);
+		Assert.False(answer);
+		Assert.True(Loaded(Main.SCENELIST.scene_diary));
+
+		Back();
+		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_home)));
+		NoScriptErrors();
+	}
+}

@@ -85,9 +85,10 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 	
 	/// <summary>
 	/// Unsubscribes the same three handlers OnEnable added, so a disabled scene does not receive
-	/// post or save callbacks.
+	/// post or save callbacks, and ends a replay however the scene is left.
 	/// </summary>
 	protected override void OnDisable() {
+		mEndingEntry = false;
 		//앱이 꺼질때 호출할 핸들러를 해제한다.
 		TwitterManager.Instance.OnTwitterPostSuccess -= OnPostSuccess; 
 		
@@ -592,12 +593,12 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 		Vector3 nowVec = tempObj.transform.localPosition;
 		
 		// t grows by 5 per second, and Vector3.Lerp clamps it at 1, so the slide reaches the
-		// target in about 0.2 seconds. The loop ends only once the position is at or past the
-		// target on both x and y, and clicks stay blocked until then.
+		// target in about 0.2 seconds. The loop ends only once the position is at the target,
+		// and clicks stay blocked until then.
 		while (true) {
 			t += Time.deltaTime * 5f;
 
-			if(tempObj.transform.localPosition.x >= moveVec.x) {
+			if(tempObj.transform.localPosition == moveVec) {
 				if(tempObj.transform.localPosition.y >= moveVec.y) {
 					t = 0f;
 					

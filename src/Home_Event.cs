@@ -356,9 +356,9 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 			// 19번 에피소트 이상시는, 엔딩화면
 			if(mEpisodeNo >= 19){
 				int main_endingFlag = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(MonoSingleton<PlayerPrefsManager>.Instance.ENDING_MEN);
-				// A negative ENDING_MEN means no ending man has been chosen yet, so the in-scene
-				// ending panel opens instead.
-				if(main_endingFlag < 0){
+				// A negative or never-written ENDING_MEN means no ending man has been chosen yet, so
+				// the in-scene ending panel opens instead.
+				if(main_endingFlag < 0 || !PlayerPrefs.HasKey(MonoSingleton<PlayerPrefsManager>.Instance.ENDING_MEN)){
 					StartCoroutine(onOffPanel(1));
 				}else{
 					Ending_Event.mEndingMenNo = main_endingFlag;

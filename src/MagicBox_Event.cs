@@ -236,6 +236,11 @@ public class MagicBox_Event : EventManagerSingleTone<MagicBox_Event>
 		}
 		else if("nextClothes".Equals(gui.name))  // 강화하기
 		{
+			// A tap while the last card's Die clip plays (clicks off) must not charge again.
+			if(Main.mBtnClickOff)
+			{
+				return;
+			}
 			MonoSingleton<Main>.Instance.playSingleffect("e_button");
 			// Card numbers start at 1, so 0 means no card is selected yet.
 			if(mSelectCardNo > 0)

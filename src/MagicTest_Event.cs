@@ -246,7 +246,14 @@ public class MagicTest_Event : EventManager
 			// outfit-fail and result dialogs; with no flag set a tap runs the outfit check.
 			if (mStartFlag == true)
 			{
-				playNext();
+				if (mFadeInOut == true)
+				{
+					playBlackBg(2);
+				}
+				else
+				{
+					playNext();
+				}
 			}
             else if (mLookFailFlag == true)
             {

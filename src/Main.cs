@@ -276,6 +276,7 @@ public class Main : MonoSingleton<Main>
 			string key = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.MAGIC_TEST, MagicTest_Event.mEpisodeNo).ToString();
 			MonoSingleton<PlayerPrefsManager>.Instance.setPrefsBoolean(key, true);
 			MagicTest_Event.mMagicTestFlag = false;
+			MagicTest_Event.mLookFailFlag = false;
 			MagicTest_Event.mEpisodeNo = 0;
 			if (mCur_scene == SCENELIST.scene_magic_test)
 			{

@@ -420,8 +420,7 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
     }
 
     /// <summary>
-    /// Locks input until the target is reached; the stop test only checks x &gt;= target and y
-    /// &gt;= target, so it suits rightward or upward moves.
+    /// Locks input until the character stands at the target, whichever side it comes from.
     /// </summary>
     private IEnumerator CharacterMove(GameObject charObj, Vector3 moveVec){
         Main.mBtnClickOff = true;
@@ -439,12 +438,10 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
             ff += Time.deltaTime * 5f;
 
             Vector3 nowChrVec = tempObj.transform.localPosition;
-            if(nowChrVec.x >= moveVec.x){
-                if(tempObj.transform.localPosition.y >= moveVec.y){
-                    ff = 0f;
-                    Main.mBtnClickOff = false;
-                    yield break;
-                }
+            if(nowChrVec == moveVec){
+                ff = 0f;
+                Main.mBtnClickOff = false;
+                yield break;
             }
 
             tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, ff);
@@ -652,8 +649,10 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
                     }
                 }
 
+                // The outro panel's own timer moves the story on, so the fade's end must not as well.
                 if(mOutroAniFlag){
                     mOutroAniFlag = false;
+                    mFadeInOut = false;
                     StartCoroutine(AniPanel(2));
                 }
 

@@ -1017,16 +1017,13 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			// seconds; at 60 frames that is near 12 frames.
 			fff += Time.deltaTime*5f;
 
-			// The move ends only once x and y are both at or past the target, and only then are
-			// clicks released.
-			if(tempObj.transform.localPosition.x >= moveVec.x)
+			// The move ends once the character stands at the target, from either side, and only
+			// then are clicks released.
+			if(tempObj.transform.localPosition == moveVec)
 			{
-				if(tempObj.transform.localPosition.y >= moveVec.y)
-				{
-                    fff = 0.0f;
-                    Main.mBtnClickOff = false;
-					break;
-				}
+                fff = 0.0f;
+                Main.mBtnClickOff = false;
+				break;
 			}
 			
 			tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, fff);	

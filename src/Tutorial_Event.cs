@@ -412,13 +412,13 @@ public class Tutorial_Event : EventManagerSingleTone<Tutorial_Event>
         obj.SetActive(false);
     }
     /// <summary>
-    /// Skipping hands out the upgrade the walkthrough would have given: it uses up card 1 and
-    /// raises the clothes level by one. Finishing normally changes neither, because
-    /// startItemUpgrade has already used up the card.
+    /// Skipping before the real upgrade (step 23) hands out the upgrade the walkthrough would have
+    /// given: it uses up card 1 and raises the clothes level by one. Finishing normally, or
+    /// skipping after the upgrade, changes neither.
     /// </summary>
     private void tutorialEnd(bool skipFlag) // 튜토리얼 종료
     {
-        if(skipFlag)
+        if(skipFlag && mTutorialStepNo < 23)
         {
             string key = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.MAGIC_CARD, 1).ToString();
             MonoSingleton<PlayerPrefsManager>.Instance.setPrefsInt(key, 0);

@@ -569,6 +569,7 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
 
     private IEnumerator PlaySkinShipVoice(string voiceName)
     {
+        Main.Instance.playEffect(voiceName);
         mFadeInOutClickFlag = true;
         // Taps are blocked for a fixed 3 seconds while the voice plays. After that the small talk
         // box closes and the touch lock is released; if the count has reached 0, the purchase
@@ -860,15 +861,14 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
 
         Vector3 nowVec = tempObj.transform.localPosition;
 
-        // The loop ends only once the position reaches or passes the target on both x and y. A
-        // target to the left or below the start point may never satisfy the check, and
-        // mBtnClickOff stays on until it does.
+        // The loop ends only once the position is at the target, and mBtnClickOff stays on until
+        // then.
         while (true)
         {
             // At 5 per second the lerp reaches the target in about 0.2 seconds; Lerp clamps the
             // factor at 1.
             fff += Time.deltaTime * 5;
-            if (tempObj.transform.localPosition.x >= moveVec.x)
+            if (tempObj.transform.localPosition == moveVec)
             {
                 if (tempObj.transform.localPosition.y >= moveVec.y)
                 {
@@ -963,6 +963,10 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
                 else if (Localization.Get("TARO").Equals(story_data.character))
                 {
                     taroLookChange(faceName);
+                }
+                else
+                {
+                    charObj.GetComponent<UISprite>().spriteName = faceName;
                 }
 
             }

@@ -539,7 +539,8 @@ namespace UnityEngine
 				comp.gameObject.m_Components.Remove(comp);
 				return;
 			}
-			GameObject go = (GameObject)obj;
+			GameObject go = obj as GameObject;
+			if (go == null) { obj.m_Destroyed = true; return; }
 			List<GameObject> tree = Tree(go);
 			foreach (GameObject g in tree) foreach (Component c in g.m_Components.ToArray()) Kill(c);
 			if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
@@ -1261,12 +1262,13 @@ namespace UnityEngine.SceneManagement
 			if (sceneBuilder != null) sceneBuilder(root);
 			return new AsyncOperation { m_DoneFrame = Time.frameCount + 1 };
 		}
+		/// <summary>Unity's synchronous unload: the scene's objects are gone at once, before the next scene wakes.</summary>
 		public static bool UnloadScene(string sceneName)
 		{
 			GameObject root = PlayerLoopScenes.Find(sceneName);
 			if (root == null) return false;
 			Debug.Log("UnloadScene " + sceneName);
-			Object.Destroy(root);
+			Object.DestroyImmediate(root);
 			return true;
 		}
 	}

@@ -160,6 +160,10 @@ public class Main : MonoSingleton<Main>
 		onFadeOut = fadeOut;
 		titleBar.SetActive(false);
 		onNextScene(SCENELIST.scene_intro, true, 0.5f);
+		// Timed server events: a kept user id checks at once; a new id checks when it arrives.
+		Singleton<TimeEventManager>.Instance.OnHasEvent = delegate(DataServerEvent evt) { tallaDexSingleTone<Popup>.Instance.OpenPopUP("timeEvent", evt.evtName); };
+		Singleton<TimeEventManager>.Instance.StartCoroutine(Singleton<TimeEventManager>.Instance.getBecomeUserID());
+		Singleton<TimeEventManager>.Instance.CheckEvent();
 	}
 
 	private void Awake()

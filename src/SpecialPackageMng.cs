@@ -190,7 +190,7 @@ public class SpecialPackageMng : EventManager {
 
     void SliderCharmRenew()
     {
-        if (tallaDexSingleTone<Home_Event>.Instance.Equals(null))
+        if (tallaDexSingleTone<Home_Event>.Instance == null)
         {
             return;
         }

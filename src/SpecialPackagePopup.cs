@@ -44,7 +44,8 @@ public class SpecialPackagePopup : SpecialPackageMng {
     void OnPurchaseSucceed(BecomeInappManager.Product product)
     {
         tallaDexSingleTone<Popup>.Instance.ClosPopUP(false);
-        tallaDexSingleTone<Home_Event>.Instance.packageBtn.SetActive(false);
+        if (tallaDexSingleTone<Home_Event>.Instance != null)
+            tallaDexSingleTone<Home_Event>.Instance.packageBtn.SetActive(false);
         BuyPackage();
         GiveHeart(product.product_give_cash);
     }

@@ -182,6 +182,7 @@ public class TimeEventManager : Singleton<TimeEventManager>{
     }
 
     private void ConfirmEvent(string url){
+        if(Singleton<TimeEventManager>.Instance.confirmTryDict.ContainsKey(url)) return;
         Singleton<TimeEventManager>.Instance.confirmTryDict.Add (url, 0);
         StartCoroutine( Singleton<TimeEventManager>.Instance.ConfirmEvent_Process(url) );
     }

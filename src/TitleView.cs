@@ -15,7 +15,7 @@ public class TitleView : EventManager
 	private void OnEnable()
 	{
 		// Handlers are added here and removed in OnDisable, so rewards are granted only while the
-		// title bar is active.
+		// title bar is active, and not while the heart-event popup, which pays them itself, is open.
 		BecomeVideoAds.BecomeVideoAdsFinished += VideoAdsComplate;
 		BecomeOfferwallAds.Event_OfferwallSuccess += OfferwallSuccess;
 		if (!object.Equals(GMOSmaADManager.Instance, null))
@@ -97,6 +97,10 @@ public class TitleView : EventManager
 
 	private void VideoAdsComplate()
 	{
+		if (MonoSingleton<Main>.Instance.heartEventEvent.gameObject.activeInHierarchy)
+		{
+			return;
+		}
 		MonoSingleton<PlayerPrefsManager>.Instance.setPrefsGold(300);
 		MonoSingleton<Main>.Instance.titleBar.GetComponent<TitleView>().viewGoldUI();
 		if (!object.Equals(MonoSingleton<Main>.Instance.buyHeartEvent, null))
@@ -113,6 +117,10 @@ public class TitleView : EventManager
 	/// </summary>
 	private void OfferwallSuccess(int _point)
 	{
+		if (MonoSingleton<Main>.Instance.heartEventEvent.gameObject.activeInHierarchy)
+		{
+			return;
+		}
 		MonoSingleton<PlayerPrefsManager>.Instance.setPrefsGold(_point);
 		MonoSingleton<Main>.Instance.titleBar.GetComponent<TitleView>().viewGoldUI();
 		if (!object.Equals(MonoSingleton<Main>.Instance.buyHeartEvent, null))
@@ -125,6 +133,10 @@ public class TitleView : EventManager
 
 	private void OnGMOSuccess()
 	{
+		if (MonoSingleton<Main>.Instance.heartEventEvent.gameObject.activeInHierarchy)
+		{
+			return;
+		}
 		MonoSingleton<PlayerPrefsManager>.Instance.setPrefsGold(300);
 		MonoSingleton<Main>.Instance.titleBar.GetComponent<TitleView>().viewGoldUI();
 		if (!object.Equals(MonoSingleton<Main>.Instance.buyHeartEvent, null))

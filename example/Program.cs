@@ -35,7 +35,7 @@ public static class Program
 		PlayerLoop.RunRealTime(() =>
 		{
 			string line;
-			while (lines.TryDequeue(out line))
+			while (!PlayerLoop.QuitRequested && lines.TryDequeue(out line))
 			{
 				Handle(line);
 			}

@@ -439,9 +439,11 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
 
             Vector3 nowChrVec = tempObj.transform.localPosition;
             if(nowChrVec == moveVec){
-                ff = 0f;
-                Main.mBtnClickOff = false;
-                yield break;
+                if(tempObj.transform.localPosition.y >= moveVec.y){
+                    ff = 0f;
+                    Main.mBtnClickOff = false;
+                    yield break;
+                }
             }
 
             tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, ff);

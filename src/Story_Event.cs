@@ -1021,9 +1021,12 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			// then are clicks released.
 			if(tempObj.transform.localPosition == moveVec)
 			{
-                fff = 0.0f;
-                Main.mBtnClickOff = false;
-				break;
+				if(tempObj.transform.localPosition.y >= moveVec.y)
+				{
+                    fff = 0.0f;
+                    Main.mBtnClickOff = false;
+					break;
+				}
 			}
 			
 			tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, fff);	

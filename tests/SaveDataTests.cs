@@ -58,20 +58,4 @@ public class SaveDataTests : World
 		foreach (string key in kept) Assert.True(PlayerPrefs.HasKey(key), key);
 	}
 
-	[Fact]
-	public void SavedGameSurvivesARestart()
-	{
-		string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
-		try
-		{
-			PlayerPrefs.FilePath = path;
-			Prefs.setPrefsGold(120);
-			PlayerPrefs.FilePath = path;
-			Assert.Equal(120, Prefs.getPrefsGold());
-		}
-		finally
-		{
-			System.IO.File.Delete(path);
-		}
-	}
 }

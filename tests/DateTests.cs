@@ -151,18 +151,11 @@ public class DateTests : World
 
 	// ---- moves
 
-	private static bool Loaded(Main.SCENELIST scene)
-	{
-		GameObject root = GameObject.Find(scene.ToString());
-		return root != null && root.CompareTag("SCENE") && !Main.mBtnClickOff;
-	}
-
 	/// <summary>Main starts at scene_intro; the home hub (Home_Event, its own screen) is left empty here.</summary>
 	private void StartAtHome()
 	{
 		m_Main = StartMain();
-		m_Main.onNextScene(Main.SCENELIST.scene_home, true);
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_home)));
+		GoTo(Main.SCENELIST.scene_home);
 	}
 
 	private static void Press(GameObject button)

@@ -10,13 +10,6 @@ public class EndingTests : World
 {
 	private static PlayerPrefsManager Prefs { get { return MonoSingleton<PlayerPrefsManager>.Instance; } }
 
-	/// <summary>Loads a scene as the game does and runs until its root is there and the fade has opened clicks again.</summary>
-	private static void GoTo(Main.SCENELIST scene)
-	{
-		MonoSingleton<Main>.Instance.onNextScene(scene);
-		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(scene.ToString()) != null && !Main.mBtnClickOff), scene.ToString());
-	}
-
 	private static void RunUntilFree()
 	{
 		Assert.True(PlayerLoop.RunUntil(() => !Main.mBtnClickOff));

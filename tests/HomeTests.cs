@@ -41,7 +41,7 @@ public abstract class HomeWorld : World
 	}
 
 	/// <summary>Goes to a scene through Main and runs until it is loaded and clicks are open.</summary>
-	protected void GoTo(Main.SCENELIST scene)
+	protected void GoToScene(Main.SCENELIST scene)
 	{
 		main.onNextScene(scene);
 		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(scene.ToString()) != null && main.mCur_scene == main.mOld_scene && !Main.mBtnClickOff));
@@ -342,7 +342,7 @@ public class HomeTests : HomeWorld
 		P.setPrefsBoolean(P.SPECIAL_PACKAGE_POPUP_TODAY_KEY, true);
 		P.setPrefsBoolean(P.DATE_START + "_" + episode, dateStarted);
 		P.setPrefsInt(P.ENDING_MEN, 1);
-		GoTo(Main.SCENELIST.scene_home);
+		GoToScene(Main.SCENELIST.scene_home);
 
 		Press(Home, "contents/" + button);
 		RunUntilScene(expected);
@@ -357,7 +357,7 @@ public class HomeTests : HomeWorld
 		StartWorld();
 		P.setPrefsBoolean(P.SPECIAL_PACKAGE_POPUP_TODAY_KEY, true);
 		RigMagicBox(main.popup);
-		GoTo(Main.SCENELIST.scene_home);
+		GoToScene(Main.SCENELIST.scene_home);
 
 		Press(Home, "contents/MagicBox");
 		PlayerLoop.Run(2);
@@ -375,7 +375,7 @@ public class HomeTests : HomeWorld
 		P.setPrefsInt(P.EPISODE_NO, 2);
 		P.setPrefsBoolean(P.SPECIAL_PACKAGE_POPUP_TODAY_KEY, true);
 		P.setPrefsGold(12500);
-		GoTo(Main.SCENELIST.scene_home);
+		GoToScene(Main.SCENELIST.scene_home);
 		Home_Event home = Home;
 
 		// heroine clothes of the first man's tab: 10000 hearts, +50 charm, worn at once
@@ -419,7 +419,7 @@ public class HomeTests : HomeWorld
 		P.setPrefsBoolean(P.SPECIAL_PACKAGE_POPUP_TODAY_KEY, true);
 		P.setPrefsBoolean(P.GIRL_ITEM + "_0_1", true);
 		P.setPrefsGold(30000);
-		GoTo(Main.SCENELIST.scene_home);
+		GoToScene(Main.SCENELIST.scene_home);
 
 		Press(Home, "contents/item_3/btn/buy");
 
@@ -439,7 +439,7 @@ public class HomeTests : HomeWorld
 		P.setPrefsBoolean(P.GIRL_ITEM + "_1_5", true);
 		P.setPrefsInt(P.GIRL_ITEM_ON + "_0", 4);
 		Home_Event.mDateStartFlag = true;
-		GoTo(Main.SCENELIST.scene_home);
+		GoToScene(Main.SCENELIST.scene_home);
 		Home_Event home = Home;
 		GameObject lockObj = home.gObjDateO.transform.Find("lock").gameObject;
 

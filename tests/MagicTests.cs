@@ -145,7 +145,7 @@ public class MagicTests : HomeWorld
 		Assert.False(MagicTest_Event.mMagicTestFlag);
 
 		// the next test opens on its intro, not on the outfit buttons
-		GoTo(Main.SCENELIST.scene_story_map);
+		GoToScene(Main.SCENELIST.scene_story_map);
 		EnterTest(9);
 		Assert.Equal("MAGIC_TEST_START_LINES", Talk);
 		Assert.False(magicTest.gObjBtnGroup.activeSelf);
@@ -156,7 +156,7 @@ public class MagicTests : HomeWorld
 	{
 		P.setPrefsBoolean(P.SPECIAL_PACKAGE_POPUP_TODAY_KEY, true);
 		MagicBox_Event box = RigMagicBox(main.popup);
-		GoTo(Main.SCENELIST.scene_home);
+		GoToScene(Main.SCENELIST.scene_home);
 		MagicBox_Event.mBtnOpenNo = btnOpenNo;
 		tallaDexSingleTone<Popup>.Instance.OpenPopUP("magicBox");
 		PlayerLoop.Run(1);

@@ -6,12 +6,6 @@ public class ShopTests : World
 {
 	private static int Gold { get { return PlayerPrefs.GetInt("prefs_gold"); } }
 
-	private static void Go(Main main, Main.SCENELIST scene)
-	{
-		main.onNextScene(scene, true);
-		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(scene.ToString()) != null && !Main.mBtnClickOff), scene.ToString());
-	}
-
 	/// <summary>A tap on a button that sits in the screen's hierarchy (the code reads its parent's name).</summary>
 	private static void Tap(Component screen, GameObject button)
 	{
@@ -58,7 +52,7 @@ public class ShopTests : World
 	public void SpecialPackageIsGrantedOncePaidAndItsItemsAreWornAndStripped()
 	{
 		Main main = StartMain();
-		Go(main, Main.SCENELIST.scene_diary);
+		GoTo(Main.SCENELIST.scene_diary);
 		SpecialPackagePopup offer = main.popup.package.AddComponent<SpecialPackagePopup>();
 		GameObject windowObj = MainScene.Make("packageWindow", null);
 		SpecialPackageWindow window = windowObj.AddComponent<SpecialPackageWindow>();
@@ -107,8 +101,8 @@ public class ShopTests : World
 	public void TitleBarPaysAWatchedVideoOpensTheShopAndGoesBack()
 	{
 		Main main = StartMain();
-		Go(main, Main.SCENELIST.scene_home);
-		Go(main, Main.SCENELIST.scene_diary);
+		GoTo(Main.SCENELIST.scene_home);
+		GoTo(Main.SCENELIST.scene_diary);
 		TitleView title = main.titleBar.GetComponent<TitleView>();
 
 		Click(title, "free2");
@@ -136,7 +130,7 @@ public class ShopTests : World
 	public void OneVideoPaysOnceWithTheHeartEventOpenOverTheTitleBar(string free)
 	{
 		Main main = StartMain();
-		Go(main, Main.SCENELIST.scene_home);
+		GoTo(Main.SCENELIST.scene_home);
 		main.popup.OpenPopUP("heartEvent");
 		Click(main.heartEventEvent, free);
 		PlayerLoop.Run(3);
@@ -151,7 +145,7 @@ public class ShopTests : World
 	public void FreeHeartTasksPayOnceAndShowTheyAreDone()
 	{
 		Main main = StartMain();
-		Go(main, Main.SCENELIST.scene_home);
+		GoTo(Main.SCENELIST.scene_home);
 		HeartEvent_Event tasks = main.heartEventEvent;
 		tasks.items = new GameObject[5];
 		for (int i = 0; i < 5; i++)
@@ -207,7 +201,7 @@ public class ShopTests : World
 	public void OutfitSharePaysEachItemsRewardOnce()
 	{
 		Main main = StartMain();
-		Go(main, Main.SCENELIST.scene_home);
+		GoTo(Main.SCENELIST.scene_home);
 		GameObject windowObj = MainScene.Make("twitterWindow", null, typeof(Animation));
 		TwitterToItemBuy share = windowObj.AddComponent<TwitterToItemBuy>();
 		share.saebomChr = MainScene.Make("saebom", windowObj.transform, typeof(Animation));

@@ -6,18 +6,6 @@ using Xunit;
 
 public class StartTests : World
 {
-	private static bool Loaded(Main.SCENELIST scene)
-	{
-		GameObject root = GameObject.Find(scene.ToString());
-		return root != null && root.CompareTag("SCENE") && !Main.mBtnClickOff;
-	}
-
-	private static void Go(Main main, Main.SCENELIST scene)
-	{
-		main.onNextScene(scene, true);
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(scene)), scene.ToString());
-	}
-
 	private static void Back()
 	{
 		Input.PressKey(KeyCode.Escape);
@@ -59,11 +47,11 @@ public class StartTests : World
 		PlayerLoop.Run(20);
 		Assert.True(Loaded(Main.SCENELIST.scene_intro));
 
-		Go(main, Main.SCENELIST.scene_home);
-		Go(main, Main.SCENELIST.scene_story_map);
-		Go(main, Main.SCENELIST.scene_prologue);
-		Go(main, Main.SCENELIST.scene_diary);
-		Go(main, Main.SCENELIST.scene_charm);
+		GoTo(Main.SCENELIST.scene_home);
+		GoTo(Main.SCENELIST.scene_story_map);
+		GoTo(Main.SCENELIST.scene_prologue);
+		GoTo(Main.SCENELIST.scene_diary);
+		GoTo(Main.SCENELIST.scene_charm);
 		Assert.Null(GameObject.Find("scene_diary"));
 
 		Back();
@@ -71,8 +59,8 @@ public class StartTests : World
 		Back();
 		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_story_map)), "the prologue never enters history");
 
-		Go(main, Main.SCENELIST.scene_diary);
-		Go(main, Main.SCENELIST.scene_charm);
+		GoTo(Main.SCENELIST.scene_diary);
+		GoTo(Main.SCENELIST.scene_charm);
 		main.onFindScene(Main.SCENELIST.scene_home, true);
 		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_home)));
 		Back();
@@ -85,8 +73,8 @@ public class StartTests : World
 	public void BackClosesAnOpenPopupBeforeLeavingTheScene()
 	{
 		Main main = StartMain();
-		Go(main, Main.SCENELIST.scene_home);
-		Go(main, Main.SCENELIST.scene_diary);
+		GoTo(Main.SCENELIST.scene_home);
+		GoTo(Main.SCENELIST.scene_diary);
 		bool? answer = null;
 		main.popup.OpenPopUP("notice", "text", (ok, caller) => answer = ok, null, true);
 

@@ -15,11 +15,11 @@ public class StoryTests : World
 		T screen = null;
 		SceneManager.sceneBuilder = root => { if (build != null && root.name == scene.ToString()) screen = build(root); };
 		Main.Instance.onNextScene(scene, true, 0.5f);
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(scene) && !Main.Instance.gObjBlack.activeSelf && !Main.mBtnClickOff));
+		Assert.True(PlayerLoop.RunUntil(() => RootLoaded(scene) && !Main.Instance.gObjBlack.activeSelf && !Main.mBtnClickOff));
 		return screen;
 	}
 
-	private static bool Loaded(Main.SCENELIST scene)
+	private static bool RootLoaded(Main.SCENELIST scene)
 	{
 		return GameObject.FindGameObjectsWithTag("SCENE").Any(g => g.name == scene.ToString());
 	}
@@ -103,11 +103,11 @@ public class StoryTests : World
 		Assert.True(PlayerLoop.RunUntil(() => p.uiLabelTalk.text == "Line 120.", 400));
 		Assert.Equal("outro_2", p.gObjAniOutro.transform.Find("img").GetComponent<UISprite>().spriteName);
 		PlayerLoop.RunSeconds(6f);                           // a line row waits for "next"
-		Assert.False(Loaded(Main.SCENELIST.scene_tutorial));
+		Assert.False(RootLoaded(Main.SCENELIST.scene_tutorial));
 		Assert.Equal(0, Prefs.getPrefsInt(Prefs.EPISODE_NO));
 
 		Click(p, "next");                                    // the last row
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_tutorial)));
+		Assert.True(PlayerLoop.RunUntil(() => RootLoaded(Main.SCENELIST.scene_tutorial)));
 		Assert.Equal(1, Prefs.getPrefsInt(Prefs.EPISODE_NO));
 		NoScriptErrors();
 	}
@@ -124,7 +124,7 @@ public class StoryTests : World
 		Assert.True(p.gObjSkip.activeSelf);
 
 		Click(p, "skip");
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(next)));
+		Assert.True(PlayerLoop.RunUntil(() => RootLoaded(next)));
 		Assert.Equal(1, Prefs.getPrefsInt(Prefs.EPISODE_NO));
 		NoScriptErrors();
 	}
@@ -272,7 +272,7 @@ public class StoryTests : World
 	{
 		TutorialScene s = TutorialToStep23();
 		Touch(s.tutorial, 2);                                // steps 24 and 25: the end
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_home)));
+		Assert.True(PlayerLoop.RunUntil(() => RootLoaded(Main.SCENELIST.scene_home)));
 		Assert.True(Prefs.getPrefsBoolean(Prefs.TUTORIAL));
 		Assert.Equal(1, Prefs.getPrefsInt(Prefs.MAGIC_CLOTHES));
 		Assert.Equal(0, Prefs.getPrefsInt("magic_card_1"));
@@ -284,7 +284,7 @@ public class StoryTests : World
 	{
 		TutorialScene s = TutorialToStep23();
 		Click(s.tutorial, "skip");
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_home)));
+		Assert.True(PlayerLoop.RunUntil(() => RootLoaded(Main.SCENELIST.scene_home)));
 		Assert.True(Prefs.getPrefsBoolean(Prefs.TUTORIAL));
 		Assert.Equal(1, Prefs.getPrefsInt(Prefs.MAGIC_CLOTHES));
 	}
@@ -295,7 +295,7 @@ public class StoryTests : World
 		StartMain();
 		Tutorial_Event t = GoTo(Main.SCENELIST.scene_tutorial, BuildTutorial).tutorial;
 		Click(t, "skip");
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_home)));
+		Assert.True(PlayerLoop.RunUntil(() => RootLoaded(Main.SCENELIST.scene_home)));
 		Assert.Equal(1, Prefs.getPrefsInt(Prefs.MAGIC_CLOTHES));
 		Assert.Equal(0, Prefs.getPrefsInt("magic_card_1"));
 	}
@@ -336,7 +336,7 @@ public class StoryTests : World
 		Assert.Equal(Main.SCENELIST.scene_story_map, Main.Instance.mCur_scene);
 
 		Click(map, "item_1");
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_story)));
+		Assert.True(PlayerLoop.RunUntil(() => RootLoaded(Main.SCENELIST.scene_story)));
 		NoScriptErrors();
 	}
 
@@ -419,7 +419,7 @@ public class StoryTests : World
 		Assert.Equal(nextEpisode, Prefs.getPrefsInt(Prefs.EPISODE_NO));
 		Assert.Equal(1, Enumerable.Range(1, 6).Sum(i => Prefs.getPrefsInt("magic_card_" + i)));
 		Click(Popups, "yes");
-		Assert.True(PlayerLoop.RunUntil(() => Loaded(Main.SCENELIST.scene_home) && !Loaded(Main.SCENELIST.scene_story)));
+		Assert.True(PlayerLoop.RunUntil(() => RootLoaded(Main.SCENELIST.scene_home) && !RootLoaded(Main.SCENELIST.scene_story)));
 		NoScriptErrors();
 	}
 

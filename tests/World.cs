@@ -51,6 +51,20 @@ public abstract class World : IDisposable
 		return main;
 	}
 
+	/// <summary>Whether the scene's root (tagged SCENE) is loaded and the fade has opened clicks again.</summary>
+	protected static bool Loaded(Main.SCENELIST scene)
+	{
+		GameObject root = GameObject.Find(scene.ToString());
+		return root != null && root.CompareTag("SCENE") && !Main.mBtnClickOff;
+	}
+
+	/// <summary>Loads a scene as the game does (Main.onNextScene) and runs until it is loaded.</summary>
+	protected static void GoTo(Main.SCENELIST scene)
+	{
+		MonoSingleton<Main>.Instance.onNextScene(scene, true);
+		Assert.True(PlayerLoop.RunUntil(() => Loaded(scene)), scene.ToString());
+	}
+
 	/// <summary>A tap on a button as NGUI and ClickEventReceiver deliver it: the screen script gets OnClick with the button object.</summary>
 	protected static GameObject Click(Component screen, string buttonName)
 	{

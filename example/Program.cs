@@ -32,10 +32,13 @@ public static class Program
 		reader.Start();
 
 		MainScene.Build();
+		bool started = false;
 		PlayerLoop.RunRealTime(() =>
 		{
+			// Typed lines wait until Main has started (scene_intro loaded, clicks open), then act one a frame, in order.
+			started = started || (GameObject.Find("scene_intro") != null && !global::Main.mBtnClickOff);
 			string line;
-			while (!PlayerLoop.QuitRequested && lines.TryDequeue(out line))
+			if (started && !PlayerLoop.QuitRequested && lines.TryDequeue(out line))
 			{
 				Handle(line);
 			}

@@ -62,7 +62,7 @@ public class BuyHeart_Event : EventManagerSingleTone<BuyHeart_Event>
 	// ハートをセットする関数
 	public void setHeart()
 	{
-		int heart = PlayerPrefs.GetInt(MonoSingleton<PlayerPrefsManager>.Instance.PREFS_GOLD);
+		int heart = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
 		this.uLabelHeartTxt.text = heart.ToString();
 	}
 	

@@ -159,7 +159,7 @@ public class HeartEvent_Event : EventManager
 	// ハートをセットする関数
 	public void setHeart()
 	{
-		int heart = PlayerPrefs.GetInt(MonoSingleton<PlayerPrefsManager>.Instance.PREFS_GOLD);
+		int heart = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
 		this.uLabelHeartTxt.text = heart.ToString();
 	}
 

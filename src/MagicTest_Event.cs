@@ -701,8 +701,7 @@ public class MagicTest_Event : EventManager
 	}
 
     /// <summary>
-    /// The motion ends only when x and y both reach or pass the target, so it assumes the character
-    /// moves toward larger x and y. Moving the other way makes the loop exit on its first frame.
+    /// The motion ends only once the position is at the target, whichever way the character moves.
     /// </summary>
     private IEnumerator CharacterMove(GameObject charObj, Vector3 moveVec)
 	{
@@ -724,7 +723,7 @@ public class MagicTest_Event : EventManager
 			// value goes above 1 and is clamped at the target.
 			fff += Time.deltaTime * 5;
             Vector3 cVec = tempObj.transform.localPosition;
-            if (cVec.x >= moveVec.x)
+            if (cVec == moveVec)
             {
                 if (tempObj.transform.localPosition.y >= moveVec.y)
                 {

@@ -57,6 +57,8 @@ public class Main : MonoSingleton<Main>
 	/// </summary>
 	private Stack<Dictionary<SCENELIST, bool>> mSceneStack = new Stack<Dictionary<SCENELIST, bool>>();
 
+	private Queue<string> mTimeEvents = new Queue<string>();
+
 	public Hashtable mAssetBundleTable = new Hashtable();
 
 	public Hashtable mAssetBundleNameTable = new Hashtable();
@@ -161,9 +163,29 @@ public class Main : MonoSingleton<Main>
 		titleBar.SetActive(false);
 		onNextScene(SCENELIST.scene_intro, true, 0.5f);
 		// Timed server events: a kept user id checks at once; a new id checks when it arrives.
-		Singleton<TimeEventManager>.Instance.OnHasEvent = delegate(DataServerEvent evt) { tallaDexSingleTone<Popup>.Instance.OpenPopUP("timeEvent", evt.evtName); };
+		Singleton<TimeEventManager>.Instance.OnHasEvent = openTimeEvent;
 		Singleton<TimeEventManager>.Instance.StartCoroutine(Singleton<TimeEventManager>.Instance.getBecomeUserID());
 		Singleton<TimeEventManager>.Instance.CheckEvent();
+	}
+
+	/// <summary>
+	/// Shows each timed event in turn: one that arrives while the popup is open waits until it closes.
+	/// </summary>
+	private void openTimeEvent(DataServerEvent evt)
+	{
+		if (evt != null)
+		{
+			mTimeEvents.Enqueue(evt.evtName);
+		}
+		if (!popup.timeEvent.activeSelf && mTimeEvents.Count > 0)
+		{
+			popup.OpenPopUP("timeEvent", mTimeEvents.Dequeue(), timeEventCallBack, null);
+		}
+	}
+
+	private void timeEventCallBack(bool bOK, object caller)
+	{
+		openTimeEvent(null);
 	}
 
 	private void Awake()

@@ -63,7 +63,7 @@ public class PlayerPrefsManager : MonoSingleton<PlayerPrefsManager> {
 	public PlayerPrefsManager(){
 		// Only keys listed here are stored and read back as strings under security; any other key
 		// is treated as an int unless it is in floatGroup.
-		strGroup = new string[]{COUPON_USER,STORY_CHOICE,ATTEND_KEY};
+		strGroup = new string[]{COUPON_USER,STORY_CHOICE,STORY_CHOICE+"_1",STORY_CHOICE+"_2",ATTEND_KEY};
 		// Float keys must be listed here, otherwise setPrefs casts the boxed float to int and
 		// throws.
 		floatGroup = new string[]{BGM_VOLUME,EFFECT_VOLUME};

@@ -125,7 +125,7 @@ public class Popup : EventManagerSingleTone<Popup> {
         else if ("heart".Equals(checkGameobject.name) || "heartEvent".Equals(checkGameobject.name) || "buySkinShip".Equals(checkGameobject.name))
         {
             //txt
-            int gold = PlayerPrefs.GetInt(MonoSingleton<PlayerPrefsManager>.Instance.PREFS_GOLD);
+            int gold = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
             checkGameobject.transform.FindChild("boxGroup").FindChild("heart").FindChild("txt").GetComponent<UILabel>().text = gold.ToString();
         }
         else if ("charm".Equals(checkGameobject.name))

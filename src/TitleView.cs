@@ -68,13 +68,13 @@ public class TitleView : EventManager
 
 	public void viewGoldUI()
 	{
-		int @int = PlayerPrefs.GetInt(MonoSingleton<PlayerPrefsManager>.Instance.PREFS_GOLD);
+		int @int = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
 		goldTxt.text = @int.ToString();
 	}
 
 	public void popupViewGoldUI()
 	{
-		int @int = PlayerPrefs.GetInt(MonoSingleton<PlayerPrefsManager>.Instance.PREFS_GOLD);
+		int @int = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
 		for (int i = 0; i < uLabelPopupGoldTxt.Length; i++)
 		{
 			uLabelPopupGoldTxt[i].text = @int.ToString();

@@ -59,13 +59,20 @@ public class MagicTests : HomeWorld
 		Next();
 		Assert.True(PlayerLoop.RunUntil(() => !Main.mBtnClickOff && !magicTest.gObjBlackBg.activeSelf));
 		Assert.Equal("Line 3.", Talk);
+		Assert.Equal(new Vector3(160f, -55f, 0f), magicTest.gObjMens[man].transform.localPosition);
 
-		// row 4: the magic dress (tag 14), then the story goes on by itself
+		// row 4: ani 5 slides the man from the right slot to the left one
+		Next();
+		Assert.Equal("Line 4.", Talk);
+		Assert.True(PlayerLoop.RunUntil(() => !Main.mBtnClickOff));
+		Assert.Equal(new Vector3(-160f, -55f, 0f), magicTest.gObjMens[man].transform.localPosition);
+
+		// row 5: the magic dress (tag 14), then the story goes on by itself
 		Next();
 		GameObject dress = tallaDexSingleTone<MagicItem>.Instance.gObjUseMagicItemClothes;
 		Assert.True(dress.activeSelf);
 		dress.GetComponent<UseMagicItem>().useItem(1); // the effect clip's event
-		Assert.True(PlayerLoop.RunUntil(() => Talk == "Line 5."));
+		Assert.True(PlayerLoop.RunUntil(() => Talk == "Line 6."));
 		Assert.False(dress.activeSelf);
 
 		Next();

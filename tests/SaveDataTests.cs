@@ -26,6 +26,18 @@ public class SaveDataTests : World
 		Assert.Equal(0.25f, Prefs.getPrefsFloat(Prefs.BGM_VOLUME));
 		Assert.Equal(300, Prefs.getPrefsGold());
 		Assert.Equal(string.Empty, Prefs.getPrefsString(Prefs.ATTEND_KEY));
+
+		// the story's choice slots hold text, as Story_Event saves and reads them
+		Prefs.setPrefsString(Prefs.STORY_CHOICE + "_1", "2_2_0_10");
+		Assert.Equal("2_2_0_10", Prefs.getPrefsString(Prefs.STORY_CHOICE + "_1"));
+		Assert.Equal(string.Empty, Prefs.getPrefsString(Prefs.STORY_CHOICE + "_2"));
+
+		// the title bar and the heart shop show the saved hearts
+		Main main = StartMain();
+		main.popup.OpenPopUP("heart");
+		Assert.Equal("300", main.titleBar.GetComponent<TitleView>().goldTxt.text);
+		Assert.Equal("300", main.buyHeartEvent.uLabelHeartTxt.text);
+		NoScriptErrors();
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -8,6 +9,10 @@ public class ServerJobTests : World
 {
 	private const string Settings = @"{ ""coupons"": [ { ""code"": ""GIFT0001"" } ],
 		""events"": [ { ""appId"": ""1"", ""evtId"": ""101"", ""evtNm"": ""Event one"", ""useFromYmd"": ""20200101"", ""useToYmd"": ""20991231"" } ] }";
+
+	private const string TwoEvents = @"{ ""events"": [
+		{ ""appId"": ""1"", ""evtId"": ""101"", ""evtNm"": ""Event one"", ""useFromYmd"": ""20200101"", ""useToYmd"": ""20991231"" },
+		{ ""appId"": ""1"", ""evtId"": ""102"", ""evtNm"": ""Event two"", ""useFromYmd"": ""20200101"", ""useToYmd"": ""20991231"" } ] }";
 
 	private static string Comment(GameObject popup)
 	{
@@ -64,17 +69,31 @@ public class ServerJobTests : World
 	public void MainGetsTheUserIdAndShowsEachTimedEvent(bool idKept)
 	{
 		if (idKept) PlayerPrefs.SetString("BecomeUserID", "7");
-		using (new ServerStandIn(Settings))
+		using (ServerStandIn server = new ServerStandIn(TwoEvents))
 		{
 			Main main = StartMain();
 			Assert.True(WaitFor(() => main.popup.timeEvent.activeSelf && TimeEventManager.Instance.isEventCheck));
-			Assert.Equal("Event one", main.popup.timeEvent.transform.Find("boxGroup/reward/Label").GetComponent<UILabel>().text);
-			Assert.Equal(idKept ? "7" : "1", PlayerPrefs.GetString("BecomeUserID"));
+			string user = PlayerPrefs.GetString("BecomeUserID");
+			Assert.Equal(idKept ? "7" : "1", user);
 
-			// Once confirmed the server hands the event out no more.
+			// Both events are handed over and confirmed while the first popup is open; once confirmed the server hands them out no more.
+			string check = "http://event-api.example/becomeEventNew/evt/excuteGetEvt.ctv?userId=" + user;
+			Assert.True(WaitFor(() => JsonDocument.Parse(server.Get(check)).RootElement.GetProperty("eventTotalCnt").GetString() == "0"));
+			UILabel reward = main.popup.timeEvent.transform.Find("boxGroup/reward/Label").GetComponent<UILabel>();
+			Assert.Equal("Event one", reward.text);
+			Assert.Single(main.popup.popupStack);
+
 			main.popup.ClosPopUP(true);
+			Assert.True(main.popup.timeEvent.activeSelf);
+			Assert.Equal("Event two", reward.text);
+			Assert.Single(main.popup.popupStack);
+			Input.PressKey(KeyCode.Escape);
+			PlayerLoop.Run(1);
+			Assert.False(main.popup.timeEvent.activeSelf);
+			Assert.Empty(main.popup.popupStack);
+
 			TimeEventManager.Instance.CheckEvent();
-			Assert.True(WaitFor(() => TimeEventManager.Instance.isEventCheck && PlayerLoop.Log.Exists(l => l.Contains("CheckEvent DONE 0"))));
+			Assert.True(WaitFor(() => PlayerLoop.Log.Exists(l => l.Contains("CheckEvent DONE 0"))));
 			Assert.False(main.popup.timeEvent.activeSelf);
 			NoScriptErrors();
 		}

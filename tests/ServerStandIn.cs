@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using UnityEngine;
 
 /// <summary>Runs the servers' stand-in (stubs/server) on a free port of 127.0.0.1 for one test and points WWW at it.</summary>
@@ -8,6 +10,7 @@ public sealed class ServerStandIn : IDisposable
 {
 	private readonly Process m_Process;
 	private readonly string m_Settings;
+	private readonly string m_Address;
 
 	public ServerStandIn(string settingsJson = "{}")
 	{
@@ -22,7 +25,17 @@ public sealed class ServerStandIn : IDisposable
 		string line;
 		while ((line = m_Process.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on ")) { }
 		if (line == null) throw new InvalidOperationException("the server stand-in did not start");
-		WWW.Proxy = "http://" + line.Substring("listening on ".Length).Trim();
+		m_Address = "http://" + line.Substring("listening on ".Length).Trim();
+		WWW.Proxy = m_Address;
+	}
+
+	/// <summary>The stand-in's answer to a GET of url, reached as the game reaches it (the stand-in is the proxy).</summary>
+	public string Get(string url)
+	{
+		using (HttpClient client = new HttpClient(new HttpClientHandler { Proxy = new WebProxy(m_Address), UseProxy = true }))
+		{
+			return client.GetStringAsync(url).Result;
+		}
 	}
 
 	public void Dispose()

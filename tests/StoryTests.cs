@@ -81,6 +81,18 @@ public class StoryTests : World
 		return p;
 	}
 
+	/// <summary>Taps "next", each time waiting for the next line and open clicks, until the talk shows line.</summary>
+	private static void NextTo(Prologue_Event p, string line)
+	{
+		for (int i = 0; i < 130 && p.uiLabelTalk.text != line; i++)
+		{
+			string shown = p.uiLabelTalk.text;
+			Click(p, "next");
+			Assert.True(PlayerLoop.RunUntil(() => p.uiLabelTalk.text != shown && !Main.mBtnClickOff, 400));
+		}
+		Assert.Equal(line, p.uiLabelTalk.text);
+	}
+
 	[Fact]
 	public void ProloguePlaysIntroLinesAndOutroThenGoesToTutorialOnEpisodeOne()
 	{
@@ -90,8 +102,14 @@ public class StoryTests : World
 
 		Assert.True(PlayerLoop.RunUntil(() => p.uiLabelTalk.text == "Line 2.", 200));
 		Assert.False(p.gObjAniIntro.activeSelf);
-		Click(p, "next");
-		Assert.Equal("Line 9.", p.uiLabelTalk.text);
+		Assert.True(PlayerLoop.RunUntil(() => !Main.mBtnClickOff, 200));
+		NextTo(p, "Line 6.");
+		Click(p, "next");                                    // row 7: the intro panel again, with its background animation
+		Assert.True(PlayerLoop.RunUntil(() => p.gObjAniIntro.activeSelf));
+		Assert.True(p.gObjAniIntro.transform.Find("bg").GetComponent<UI2DSpriteAnimation>().enabled);
+		Assert.True(PlayerLoop.RunUntil(() => p.uiLabelTalk.text == "Line 8.", 400));
+
+		NextTo(p, "Line 9.");
 		Assert.Equal("Name 9", p.uiLabelName.text);
 		Assert.Equal(new Vector3(0, -55, 0), p.gObjMens[0].transform.localPosition);
 		Click(p, "next");                                    // ani 5: slides left from the centre
@@ -99,9 +117,18 @@ public class StoryTests : World
 		Assert.True(PlayerLoop.RunUntil(() => !Main.mBtnClickOff, 20));
 		Assert.Equal(new Vector3(-160, -55, 0), p.gObjMens[0].transform.localPosition);
 
-		Click(p, "next");                                    // row idx 118: the outro behind a black fade, then two timed panels
+		NextTo(p, "Line 103.");                              // rows 103 and 104 show and hide the skill cutout
+		Assert.True(p.gObjSkills.activeSelf);
+		NextTo(p, "Line 104.");
+		Assert.False(p.gObjSkills.activeSelf);
+
+		NextTo(p, "Line 117.");
+		Click(p, "next");                                    // row 118: the outro behind a black fade, then two timed panels
+		UISprite outro = p.gObjAniOutro.transform.Find("img").GetComponent<UISprite>();
+		Assert.True(PlayerLoop.RunUntil(() => outro.spriteName == "outro_2", 400));
+		float shown = Time.time;
 		Assert.True(PlayerLoop.RunUntil(() => p.uiLabelTalk.text == "Line 120.", 400));
-		Assert.Equal("outro_2", p.gObjAniOutro.transform.Find("img").GetComponent<UISprite>().spriteName);
+		Assert.InRange(Time.time - shown, 2.5f, 3.5f);       // row 119 is held 4 seconds; its sprite swaps after the first
 		PlayerLoop.RunSeconds(6f);                           // a line row waits for "next"
 		Assert.False(RootLoaded(Main.SCENELIST.scene_tutorial));
 		Assert.Equal(0, Prefs.getPrefsInt(Prefs.EPISODE_NO));

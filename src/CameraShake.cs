@@ -38,7 +38,7 @@ public class CameraShake:MonoBehaviour
 			pos.y = Random.Range(-shakeSense, shakeSense);
 			pos.z = Random.Range(-shakeSense, shakeSense);
 
-			this.transform.localPosition += pos;
+			this.transform.localPosition = myLocalPosition + pos;
 			yield return new WaitForEndOfFrame();
 		}			
 		

@@ -139,6 +139,8 @@ public class Home_Ending_Event : EventManager {
 	IEnumerator fadeIn(GameObject obj) {
 		Main.mBtnClickOff = true;
 
+		// An object faded out earlier is inactive; it must be active for the fade to show.
+		obj.SetActive(true);
 		TweenAlpha.Begin(obj, 0.5f, 1f).from = 0f;
 		yield return new WaitForSeconds(0.5f);
 		// Recorded only after the fade so the next swap fades this object out.

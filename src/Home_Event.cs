@@ -123,9 +123,7 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 		checkCharmHeart ();
 
 
-		// onOffPanel is an iterator, so calling it without StartCoroutine runs none of its body;
-		// the title bar, fade and panel switch it describes do not happen from this call.
-		onOffPanel (0);
+		StartCoroutine(onOffPanel (0));
 		// 숨겨진 스토리 여는 플래그가 활성화 되어 있으면, 엔딩 화면으로 이동
 		if (mHiddenStoryFlag) {
 			mHiddenStoryFlag = false;

@@ -310,8 +310,12 @@ public class MagicBox_Event : EventManagerSingleTone<MagicBox_Event>
 		//강화비용
 		int upgradeCost = int.Parse(MonoSingleton<Strings>.Instance.MAGIC_ITEM_UPGRADE_GOLD[itemLevel + 1]);
 		
-		// This check uses the table price; the zero price shown during the campaign does not apply
-		// here.
+		// The special package makes the upgrade free, as setChangeInfoItmeData shows it.
+		if(MonoSingleton<PlayerPrefsManager>.Instance.getPrefsBoolean(MonoSingleton<PlayerPrefsManager>.Instance.SPECIAL_PACKAGE_KEY))
+		{
+			upgradeCost = 0;
+		}
+		
 		if(MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold() < upgradeCost)
 		{
 			string failMessage = Localization.Get("HEART_LACK_MESSAGE");
@@ -409,6 +413,8 @@ public class MagicBox_Event : EventManagerSingleTone<MagicBox_Event>
 		{
 			removeCardChild();
 			yield return StartCoroutine(fadeOut(changeInfo.transform.FindChild("defaultCard").gameObject));
+			// A second tap during the fade started its own wait; only the last card stays.
+			removeCardChild();
 			
 			GameObject cardObj = Instantiate(cards[cardNo-1]) as GameObject;
 			cardObj.transform.parent = changeInfo.transform.FindChild("card").transform;

@@ -589,8 +589,8 @@ public class Main : MonoSingleton<Main>
 		}
 		string str = jSONObject2["servertime"].str;
 		serverTime = str;
-		// A second successful response starts another repeating invoke, making the clock advance
-		// two seconds per second.
+		// A second successful response (a resume while a request was in flight) restarts the one clock.
+		CancelInvoke("serverTimeClock");
 		InvokeRepeating("serverTimeClock", 0f, 1f);
 	}
 

@@ -171,6 +171,8 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
             playBlackBg(2);
         }
         else if(mStory_data.tag_type == 14){
+            // Input stays locked until DelayPlayData calls playNext, as in playDataCoroutine.
+            Main.mBtnClickOff = true;
             MagicItem.Instance.OpenUseMagicItem(1);
             // Waits 6.5 seconds for the magic item display, then advances on its own.
             StartCoroutine(DelayPlayData(6.5f));  

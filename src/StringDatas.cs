@@ -54,18 +54,18 @@ public class StringDatas : MonoSingleton<StringDatas> {
 
 	//마법시험 성공1 대사(영조와 같이한 엔딩을 절반 이상 봤을 때)
 	public string[][] MAGIC_TEST_SUCCESS_1 = new string[][] {
-		new string[] { Localization.Get("YEONGJO"), "b2_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_0_1") },
-		new string[] { Localization.Get("YEONGJO"), "b2_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_0_2") },
-		new string[] { Localization.Get("YEONGJO"), "b2_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_0_3") },
-		new string[] { Localization.Get("YEONGJO"), "b2_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_0_4") }
+		new string[] { Localization.Get("YEONGJO"), "b2_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_1_1") },
+		new string[] { Localization.Get("YEONGJO"), "b2_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_1_2") },
+		new string[] { Localization.Get("YEONGJO"), "b2_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_1_3") },
+		new string[] { Localization.Get("YEONGJO"), "b2_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_1_4") }
 	};
 
 	//마법시험 성공2 대사(우하와 같이한 엔딩을 절반 이상 봤을 때)
 	public string[][] MAGIC_TEST_SUCCESS_2 = new string[][] {
-		new string[] { Localization.Get("UHA"), "b3_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_0_1") },
-		new string[] { Localization.Get("UHA"), "b3_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_0_2") },
-		new string[] { Localization.Get("UHA"), "b3_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_0_3") },
-		new string[] { Localization.Get("UHA"), "b3_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_0_4") }
+		new string[] { Localization.Get("UHA"), "b3_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_2_1") },
+		new string[] { Localization.Get("UHA"), "b3_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_2_2") },
+		new string[] { Localization.Get("UHA"), "b3_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_2_3") },
+		new string[] { Localization.Get("UHA"), "b3_1", "2", Localization.Get("MAGIC_TEST_SUCCESS_2_4") }
 	};
 
 	//마법시험 실패0 대사(연조 재연결 X보다 우선순위가 높은 경우)

@@ -1,11 +1,13 @@
 using System;
 
 public sealed class iRandom {
+	private static Random s_Random = new Random( (int)DateTime.Now.Ticks ) ;
+
 	/// <summary>
-	/// A new seed on every call; calls within the same tick produce the same value.
+	/// One generator, seeded once, so calls in quick succession differ.
 	/// </summary>
 	public static Random Random(){
-		return new Random( (int)DateTime.Now.Ticks ) ;
+		return s_Random ;
 	}
 	
 	/// <summary>

@@ -113,11 +113,17 @@ public class tallaDexSingleTone<T> : MonoBehaviour where T : MonoBehaviour
 	
 	protected virtual void OnDisable()
 	{
-		s_instance = null;
+		if(s_instance == this)
+		{
+			s_instance = null;
+		}
 	}
 	
 	protected virtual void OnDestroy()
 	{
-		s_instance = null;
+		if(s_instance == this)
+		{
+			s_instance = null;
+		}
 	}
 }

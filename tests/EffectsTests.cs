@@ -13,7 +13,13 @@ public class EffectsTests : World
 		PlayerLoop.Frame();
 
 		shake.PlayCameraShake();
-		PlayerLoop.RunSeconds(1f);
+		for (int i = 0; i < 20; i++)
+		{
+			PlayerLoop.Frame();
+			// each frame's offset is drawn around the rest position, at most 2 on each axis
+			Vector3 offset = cam.transform.localPosition - new Vector3(1, 2, 3);
+			Assert.True(System.Math.Max(System.Math.Abs(offset.x), System.Math.Max(System.Math.Abs(offset.y), System.Math.Abs(offset.z))) <= 2f, offset.ToString());
+		}
 		Assert.NotEqual(new Vector3(1, 2, 3), cam.transform.localPosition);
 		shake.PlayCameraShake();
 		PlayerLoop.RunSeconds(1.5f);

@@ -82,7 +82,7 @@ public abstract class HomeWorld : World
 	}
 
 	/// <summary>The magic item effects (dress, wand, upgrade panels) a screen holds; the panels start hidden.</summary>
-	protected static GameObject MagicItemRig(Transform parent)
+	internal static GameObject MagicItemRig(Transform parent)
 	{
 		GameObject go = Make("MagicItem", parent);
 		MagicItem item = go.AddComponent<MagicItem>();

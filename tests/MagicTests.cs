@@ -76,8 +76,9 @@ public class MagicTests : HomeWorld
 		Assert.False(dress.activeSelf);
 
 		Next();
-		Assert.Equal(pass ? "MAGIC_TEST_SUCCESS_0_1" : "MAGIC_TEST_FAIL_0_1", Talk);
-		NextUntil(pass ? "MAGIC_TEST_SUCCESS_0_4" : "MAGIC_TEST_FAIL_0_4");
+		// each man speaks his own success lines
+		Assert.Equal(pass ? "MAGIC_TEST_SUCCESS_" + man + "_1" : "MAGIC_TEST_FAIL_0_1", Talk);
+		NextUntil(pass ? "MAGIC_TEST_SUCCESS_" + man + "_4" : "MAGIC_TEST_FAIL_0_4");
 		Next();
 
 		if (pass)
@@ -210,12 +211,20 @@ public class MagicTests : HomeWorld
 	}
 
 	[Theory]
-	[InlineData(2)]
-	[InlineData(1)]
-	public void UpgradeWithACardSpendsThePriceAndOneCardAndRaisesTheLevel(int cards)
+	[InlineData(2, false)]
+	[InlineData(1, false)]
+	[InlineData(2, true)]
+	public void UpgradeWithACardSpendsThePriceAndOneCardAndRaisesTheLevel(int cards, bool package)
 	{
 		StartWorld();
 		P.setPrefsGold(5000);
+		if (package)
+		{
+			// the special package, reported paid by the billing stand-in: the upgrade is shown free and costs nothing
+			main.popup.package.AddComponent<SpecialPackagePopup>();
+			main.popup.OpenPopUP("package");
+			BecomeInappManager.RaisePurchaseSucceeded(new BecomeInappManager.Product { product_id = "firstlove.package1", product_give_cash = 0 });
+		}
 		P.setPrefsInt(P.MAGIC_CLOTHES, 1);
 		P.setPrefsInt(P.MAGIC_CARD + "_2", cards);
 		MagicBox_Event box = OpenMagicBox(4);
@@ -239,7 +248,7 @@ public class MagicTests : HomeWorld
 			box.uiCards[1].GetComponent<CardAni>().endDie(); // the Die clip's event
 		}
 
-		Assert.Equal(5000 - 1500, P.getPrefsGold());
+		Assert.Equal(package ? 5000 : 5000 - 1500, P.getPrefsGold());
 		Assert.Equal(cards - 1, P.getPrefsInt(P.MAGIC_CARD + "_2"));
 		Assert.Equal(2, P.getPrefsInt(P.MAGIC_CLOTHES));
 		Assert.True(item.bObjMagicItemUpgrade.activeSelf);

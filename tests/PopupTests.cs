@@ -44,6 +44,12 @@ public class PopupTests : World
 		popup.OpenPopUP("unknown", "x", callback, null);
 		Assert.Empty(popup.popupStack);
 		Assert.Null(popup.checkGameobject);
+
+		// a second Popup (a copy in a loaded scene) removes itself and leaves the first as the instance
+		GameObject copy = new GameObject("Popup copy", typeof(Popup));
+		PlayerLoop.Frame();
+		Assert.True(copy == null);
+		Assert.Same(popup, tallaDexSingleTone<Popup>.Instance);
 		NoScriptErrors();
 	}
 }

@@ -26,6 +26,15 @@ public class StartTests : World
 			DateTime later = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 			Assert.InRange((later - first).TotalSeconds, 2, 4);
 
+			// a second reply (a resume while the first request was in flight) keeps one clock
+			bool replied = false;
+			main.StartCoroutine(MonoSingleton<WWWNetwork>.Instance.getServerTime(packet => { main.bindServerTime(packet); replied = true; }));
+			Assert.True(WaitFor(() => replied));
+			first = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			PlayerLoop.RunSeconds(3f);
+			later = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			Assert.InRange((later - first).TotalSeconds, 2, 4);
+
 			Assert.True(Loaded(Main.SCENELIST.scene_intro));
 			Assert.False(main.titleBar.activeSelf);
 			Assert.True(BC21ADLib.Inited);

@@ -77,6 +77,7 @@ public class StoryTests : World
 		p.uiLabelName = Child<UILabel>(go, "talk/name");
 		p.uiLabelTalk = Child<UILabel>(go, "talk/txt");
 		p.mCameraShake = Child<CameraShake>(go, "camera");
+		HomeWorld.MagicItemRig(root.transform);
 		go.SetActive(true);
 		return p;
 	}
@@ -116,6 +117,14 @@ public class StoryTests : World
 		Assert.Equal("Line 10.", p.uiLabelTalk.text);
 		Assert.True(PlayerLoop.RunUntil(() => !Main.mBtnClickOff, 20));
 		Assert.Equal(new Vector3(-160, -55, 0), p.gObjMens[0].transform.localPosition);
+
+		GameObject dress = tallaDexSingleTone<MagicItem>.Instance.gObjUseMagicItemClothes;
+		Click(p, "next");                                    // row 11: the magic dress (tag 14), then the story goes on by itself
+		Assert.True(dress.activeSelf);
+		Click(p, "next");                                    // a tap meanwhile is not taken
+		Assert.Equal("Line 10.", p.uiLabelTalk.text);
+		dress.GetComponent<UseMagicItem>().useItem(1);       // the effect clip's event
+		Assert.True(PlayerLoop.RunUntil(() => p.uiLabelTalk.text == "Line 12.", 400));
 
 		NextTo(p, "Line 103.");                              // rows 103 and 104 show and hide the skill cutout
 		Assert.True(p.gObjSkills.activeSelf);

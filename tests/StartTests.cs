@@ -19,21 +19,17 @@ public class StartTests : World
 		{
 			Main main = StartMain();
 
+			Func<DateTime> clock = () => DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			Func<double> gainInThreeSeconds = () => { DateTime first = clock(); PlayerLoop.RunSeconds(3f); return (clock() - first).TotalSeconds; };
 			Assert.True(WaitFor(() => Main.serverTime != string.Empty));
-			DateTime first = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-			Assert.True(Math.Abs((first - DateTime.Now).TotalMinutes) < 1);
-			PlayerLoop.RunSeconds(3f);
-			DateTime later = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-			Assert.InRange((later - first).TotalSeconds, 2, 4);
+			Assert.True(Math.Abs((clock() - DateTime.Now).TotalMinutes) < 1);
+			Assert.InRange(gainInThreeSeconds(), 2, 4);
 
 			// a second reply (a resume while the first request was in flight) keeps one clock
 			bool replied = false;
 			main.StartCoroutine(MonoSingleton<WWWNetwork>.Instance.getServerTime(packet => { main.bindServerTime(packet); replied = true; }));
 			Assert.True(WaitFor(() => replied));
-			first = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-			PlayerLoop.RunSeconds(3f);
-			later = DateTime.ParseExact(Main.serverTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-			Assert.InRange((later - first).TotalSeconds, 2, 4);
+			Assert.InRange(gainInThreeSeconds(), 2, 4);
 
 			Assert.True(Loaded(Main.SCENELIST.scene_intro));
 			Assert.False(main.titleBar.activeSelf);

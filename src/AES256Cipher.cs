@@ -21,17 +21,17 @@ public class AES256Cipher : MonoSingleton <AES256Cipher>
 		aes.IV = new byte[16];
 
 		var encrypt = aes.CreateEncryptor(aes.Key, aes.IV);
-		byte[] xBuff = null;
+		byte[] outputBytes = null;
 		using (var ms = new MemoryStream())
 		{
 			using (var cs = new CryptoStream(ms, encrypt, CryptoStreamMode.Write))
 			{
-				byte[] xXml = Encoding.UTF8.GetBytes(Input);
-				cs.Write(xXml, 0, xXml.Length);
+				byte[] inputBytes = Encoding.UTF8.GetBytes(Input);
+				cs.Write(inputBytes, 0, inputBytes.Length);
 			}
-			xBuff = ms.ToArray();
+			outputBytes = ms.ToArray();
 		}
-		return Convert.ToBase64String(xBuff);
+		return Convert.ToBase64String(outputBytes);
 	}
 
 	public string AES_decrypt(string Input)
@@ -45,16 +45,16 @@ public class AES256Cipher : MonoSingleton <AES256Cipher>
 		aes.IV = new byte[16];
 
 		var decrypt = aes.CreateDecryptor();
-		byte[] xBuff = null;
+		byte[] outputBytes = null;
 		using (var ms = new MemoryStream())
 		{
 			using (var cs = new CryptoStream(ms, decrypt, CryptoStreamMode.Write))
 			{
-				byte[] xXml = Convert.FromBase64String(Input);
-				cs.Write(xXml, 0, xXml.Length);
+				byte[] inputBytes = Convert.FromBase64String(Input);
+				cs.Write(inputBytes, 0, inputBytes.Length);
 			}
-			xBuff = ms.ToArray();
+			outputBytes = ms.ToArray();
 		}
-		return Encoding.UTF8.GetString(xBuff);
+		return Encoding.UTF8.GetString(outputBytes);
 	}
 }

@@ -222,15 +222,15 @@ public class Main : MonoSingleton<Main>
 			if (Input.GetMouseButtonUp(0))
 			{
 				Vector3 position = mMainCamera.ScreenToWorldPoint(Input.mousePosition);
-				GameObject gameObject = UnityEngine.Object.Instantiate(gObjClickParticle) as GameObject;
-				gameObject.transform.localPosition = position;
+				GameObject clickParticle = UnityEngine.Object.Instantiate(gObjClickParticle);
+				clickParticle.transform.localPosition = position;
 			}
 			if (Input.GetKeyDown(KeyCode.Escape) || mBackPressed)
 			{
 				mBackPressed = false;
 				// Back is handled in priority order: open twitter post window, then popups, then
 				// title-screen exit, magic test, date flow, and only last the scene history.
-				if ((bool)tallaDexSingleTone<Home_Event>.Instance && tallaDexSingleTone<Home_Event>.Instance.twitterWindow.transform.GetChild(0).gameObject.activeSelf)
+				if (tallaDexSingleTone<Home_Event>.Instance && tallaDexSingleTone<Home_Event>.Instance.twitterWindow.transform.GetChild(0).gameObject.activeSelf)
 				{
 					tallaDexSingleTone<Home_Event>.Instance.twitterWindow.GetComponent<TwitterToItemBuy>().HidePostWindow();
 				}
@@ -319,7 +319,7 @@ public class Main : MonoSingleton<Main>
 	{
 		mBtnClickOff = true;
 		yield return StartCoroutine(onFadeIn(null));
-		if ((bool)tallaDexSingleTone<Home_Event>.Instance)
+		if (tallaDexSingleTone<Home_Event>.Instance)
 		{
 			tallaDexSingleTone<Home_Event>.Instance.magicTestEndBtnRefresh();
 		}
@@ -340,8 +340,8 @@ public class Main : MonoSingleton<Main>
 	{
 		while (mSceneStack.Count > 0)
 		{
-			Dictionary<SCENELIST, bool> dictionary = mSceneStack.Peek();
-			if (dictionary.ContainsKey(cur_scene))
+			Dictionary<SCENELIST, bool> sceneEntry = mSceneStack.Peek();
+			if (sceneEntry.ContainsKey(cur_scene))
 			{
 				// Set before loading so StartLoadFade does not push the scene being left back onto
 				// the history.
@@ -379,8 +379,8 @@ public class Main : MonoSingleton<Main>
 	{
 		mBtnClickOff = true;
 		// Callers check mSceneStack.Count first; popping an empty stack throws.
-		Dictionary<SCENELIST, bool> mSceneTemp = mSceneStack.Pop();
-		foreach (KeyValuePair<SCENELIST, bool> dic in mSceneTemp)
+		Dictionary<SCENELIST, bool> sceneEntry = mSceneStack.Pop();
+		foreach (KeyValuePair<SCENELIST, bool> dic in sceneEntry)
 		{
 			onNextScene(dic.Key, dic.Value);
 			break;
@@ -450,42 +450,42 @@ public class Main : MonoSingleton<Main>
 
 	private IEnumerator fadeIn(GameObject obj)
 	{
-		GameObject tempObj = null;
+		GameObject target = null;
 		if (obj != null)
 		{
-			tempObj = obj;
+			target = obj;
 		}
 		else
 		{
-			tempObj = gObjBlack;
-			tempObj.SetActive(true);
+			target = gObjBlack;
+			target.SetActive(true);
 		}
 		// Uses the current mFadeDuration, so a longer duration set by onFindScene also stretches
 		// the title bar and overlay fades.
-		TweenAlpha ta = TweenAlpha.Begin(tempObj, mFadeDuration, 1f);
+		TweenAlpha ta = TweenAlpha.Begin(target, mFadeDuration, 1f);
 		ta.from = 0f;
 		yield return new WaitForSeconds(mFadeDuration);
 	}
 
 	private IEnumerator fadeOut(GameObject obj)
 	{
-		GameObject tempObj = null;
+		GameObject target = null;
 		if (obj != null)
 		{
-			tempObj = obj;
+			target = obj;
 		}
 		else
 		{
-			tempObj = gObjBlack;
+			target = gObjBlack;
 		}
-		TweenAlpha ta = TweenAlpha.Begin(tempObj, mFadeDuration, 0f);
+		TweenAlpha ta = TweenAlpha.Begin(target, mFadeDuration, 0f);
 		ta.from = 1f;
 		yield return new WaitForSeconds(mFadeDuration);
 		// Only the shared black overlay is deactivated afterwards; a passed object stays active at
 		// alpha 0 for the caller to handle.
 		if (obj == null)
 		{
-			tempObj.SetActive(false);
+			target.SetActive(false);
 		}
 	}
 
@@ -509,10 +509,10 @@ public class Main : MonoSingleton<Main>
 		{
 			Saebom.mMagicClothesFlag = false;
 		}
-		GameObject obj = GameObject.FindGameObjectWithTag("SCENE");
+		GameObject sceneRoot = GameObject.FindGameObjectWithTag("SCENE");
 		// The old scene is unloaded and recorded only when the tagged root object's name equals
 		// the old enum name, so scene roots must be named after their SCENELIST value.
-		if ((bool)obj && obj.name.Equals(old_scene.ToString()))
+		if (sceneRoot && sceneRoot.name.Equals(old_scene.ToString()))
 		{
 			if (!mPopFlag)
 			{
@@ -520,9 +520,9 @@ public class Main : MonoSingleton<Main>
 				// back never returns to them.
 				if (checkStackAdd(old_scene))
 				{
-					Dictionary<SCENELIST, bool> mSceneTemp = new Dictionary<SCENELIST, bool>();
-					mSceneTemp.Add(old_scene, true);
-					mSceneStack.Push(mSceneTemp);
+					Dictionary<SCENELIST, bool> sceneEntry = new Dictionary<SCENELIST, bool>();
+					sceneEntry.Add(old_scene, true);
+					mSceneStack.Push(sceneEntry);
 				}
 			}
 			else
@@ -535,7 +535,7 @@ public class Main : MonoSingleton<Main>
 				// between scenes shows.
 				yield return StartCoroutine(onFadeIn(null));
 			}
-			SceneManager.UnloadScene(obj.name);
+			SceneManager.UnloadScene(sceneRoot.name);
 		}
 		Resources.UnloadUnusedAssets();
 		// Scene files must be named exactly as the SCENELIST value, since the enum name is used as
@@ -572,23 +572,22 @@ public class Main : MonoSingleton<Main>
 
 	public void bindServerTime(string packet)
 	{
-		JSONObject jSONObject = new JSONObject(packet);
-		if (jSONObject == null)
+		JSONObject response = new JSONObject(packet);
+		if (response == null)
 		{
 			UnityEngine.Debug.LogError("Failed Result:" + packet);
 			return;
 		}
-		JSONObject jSONObject2 = jSONObject["Item"][0];
-		MonoSingleton<WWWNetwork>.Instance.MsgCode = int.Parse(MonoSingleton<WWWNetwork>.Instance.GetJsonField(jSONObject, "msgcode"));
-		MonoSingleton<WWWNetwork>.Instance.Msg = MonoSingleton<WWWNetwork>.Instance.GetJsonField(jSONObject, "msg");
+		JSONObject item = response["Item"][0];
+		MonoSingleton<WWWNetwork>.Instance.MsgCode = int.Parse(MonoSingleton<WWWNetwork>.Instance.GetJsonField(response, "msgcode"));
+		MonoSingleton<WWWNetwork>.Instance.Msg = MonoSingleton<WWWNetwork>.Instance.GetJsonField(response, "msg");
 		// 10000 is the only code that sets the time and starts the clock; on any other code
 		// serverTime stays unchanged.
-		if (MonoSingleton<WWWNetwork>.Instance.MsgCode != 10000)
+		if (MonoSingleton<WWWNetwork>.Instance.MsgCode != (int)WWWNetwork.MSGCODE.successed)
 		{
 			return;
 		}
-		string str = jSONObject2["servertime"].str;
-		serverTime = str;
+		serverTime = item["servertime"].str;
 		// A second successful response (a resume while a request was in flight) restarts the one clock.
 		CancelInvoke("serverTimeClock");
 		InvokeRepeating("serverTimeClock", 0f, 1f);
@@ -697,32 +696,32 @@ public class Main : MonoSingleton<Main>
 	/// </summary>
 	private string findAssetBundleName(string objName, string findKey, int type)
 	{
-		string text = string.Empty;
+		string bundleType = string.Empty;
 		switch (type)
 		{
 		case 0:
-			text = "illust";
+			bundleType = "illust";
 			break;
 		case 1:
-			text = "background";
+			bundleType = "background";
 			break;
 		case 2:
-			text = "minicut";
+			bundleType = "minicut";
 			break;
 		case 3:
-			text = "sound";
+			bundleType = "sound";
 			break;
 		}
-		string[] array = mAssetBundleNameTable[text] as string[];
-		if (array != null)
+		string[] assetNames = mAssetBundleNameTable[bundleType] as string[];
+		if (assetNames != null)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < assetNames.Length; i++)
 			{
 				// A substring match means a short name can hit a longer asset first, e.g. "bg_1"
 				// matches "bg_10".
-				if (array[i].Contains(findKey) && array[i].Contains(objName))
+				if (assetNames[i].Contains(findKey) && assetNames[i].Contains(objName))
 				{
-					return array[i];
+					return assetNames[i];
 				}
 			}
 		}
@@ -731,34 +730,33 @@ public class Main : MonoSingleton<Main>
 
 	private AssetBundle findAssetBundle(int type)
 	{
-		string text = string.Empty;
+		string bundleType = string.Empty;
 		switch (type)
 		{
 		case 0:
-			text = "illust";
+			bundleType = "illust";
 			break;
 		case 1:
-			text = "background";
+			bundleType = "background";
 			break;
 		case 2:
-			text = "minicut";
+			bundleType = "minicut";
 			break;
 		case 3:
-			text = "sound";
+			bundleType = "sound";
 			break;
 		}
-		AssetBundle assetBundle = mAssetBundleTable[text] as AssetBundle;
-		return assetBundle;
+		return mAssetBundleTable[bundleType] as AssetBundle;
 	}
 
 	public Sprite getIllustSprite(string spriteName)
 	{
 		Sprite sprite = null;
-		string text = findAssetBundleName(spriteName, "illust_", 0);
-		if (text != null)
+		string assetName = findAssetBundleName(spriteName, "illust_", 0);
+		if (assetName != null)
 		{
 			AssetBundle assetBundle = findAssetBundle(0);
-			sprite = (assetBundle.LoadAsset(text, typeof(Sprite)) as Sprite);
+			sprite = assetBundle.LoadAsset(assetName, typeof(Sprite)) as Sprite;
 		}
 		return sprite;
 	}
@@ -766,11 +764,11 @@ public class Main : MonoSingleton<Main>
 	public Sprite findBackground(string spriteName)
 	{
 		Sprite sprite = null;
-		string text = findAssetBundleName(spriteName, "bg_", 1);
-		if (text != null)
+		string assetName = findAssetBundleName(spriteName, "bg_", 1);
+		if (assetName != null)
 		{
 			AssetBundle assetBundle = findAssetBundle(1);
-			sprite = (assetBundle.LoadAsset(text, typeof(Sprite)) as Sprite);
+			sprite = assetBundle.LoadAsset(assetName, typeof(Sprite)) as Sprite;
 		}
 		return sprite;
 	}
@@ -778,11 +776,11 @@ public class Main : MonoSingleton<Main>
 	public Sprite findMinicut(string spriteName)
 	{
 		Sprite sprite = null;
-		string text = findAssetBundleName(spriteName, "minicut_", 2);
-		if (text != null)
+		string assetName = findAssetBundleName(spriteName, "minicut_", 2);
+		if (assetName != null)
 		{
 			AssetBundle assetBundle = findAssetBundle(2);
-			sprite = (assetBundle.LoadAsset(text, typeof(Sprite)) as Sprite);
+			sprite = assetBundle.LoadAsset(assetName, typeof(Sprite)) as Sprite;
 		}
 		return sprite;
 	}
@@ -790,11 +788,11 @@ public class Main : MonoSingleton<Main>
 	public AudioClip findAudioClip(string audioName)
 	{
 		AudioClip audioClip = null;
-		string text = findAssetBundleName(audioName, "mp3", 3);
-		if (text != null)
+		string assetName = findAssetBundleName(audioName, "mp3", 3);
+		if (assetName != null)
 		{
 			AssetBundle assetBundle = findAssetBundle(3);
-			audioClip = (assetBundle.LoadAsset(text, typeof(AudioClip)) as AudioClip);
+			audioClip = assetBundle.LoadAsset(assetName, typeof(AudioClip)) as AudioClip;
 		}
 		return audioClip;
 	}

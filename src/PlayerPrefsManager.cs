@@ -130,11 +130,11 @@ public class PlayerPrefsManager : MonoSingleton<PlayerPrefsManager> {
 	public void setPrefsGold(int gold){
 		if(security){
 			// An absent key reads back as 0, so the first call stores just the given amount.
-			int num = Convert.ToInt32(getPrefs(PREFS_GOLD))+gold;
-			setPrefs(PREFS_GOLD,num);
+			int newGold = Convert.ToInt32(getPrefs(PREFS_GOLD))+gold;
+			setPrefs(PREFS_GOLD,newGold);
 		}else{
-			int num = PlayerPrefs.GetInt(PREFS_GOLD) + gold;
-			PlayerPrefs.SetInt(PREFS_GOLD,num);
+			int newGold = PlayerPrefs.GetInt(PREFS_GOLD) + gold;
+			PlayerPrefs.SetInt(PREFS_GOLD,newGold);
 		}
 	}
 	public void setPrefsInt(string name, int num){
@@ -229,19 +229,19 @@ public class PlayerPrefsManager : MonoSingleton<PlayerPrefsManager> {
 	private object getPrefs(string key){
 		string result = PlayerPrefs.GetString(key);
 		
-		object r = null;
+		object value = null;
 		// An empty stored string means the key is missing; the default depends on which group the
 		// key belongs to.
 		if(string.Empty.Equals(result)){
 			if(checkStringPrefsKey(key)){
-				r = string.Empty;
+				value = string.Empty;
 			}else{
-				r = 0;
+				value = 0;
 			}
 		}else{
-			r = AES256Cipher.Instance.AES_decrypt(result);
+			value = AES256Cipher.Instance.AES_decrypt(result);
 		}
-		return r;
+		return value;
 	}
 	
 	/// <summary>
@@ -249,26 +249,26 @@ public class PlayerPrefsManager : MonoSingleton<PlayerPrefsManager> {
 	/// unboxing cast throws InvalidCastException.
 	/// </summary>
 	private void setPrefs(string key, object param){
-		string s = null;
-		string p2 = null;
-		int p3 = 0;
-		float p4 = 0;
+		string plainValue = null;
+		string strValue = null;
+		int intValue = 0;
+		float floatValue = 0;
 		
 		if(checkStringPrefsKey(key)){
-			p2 =(string)param;
-			s = p2;
+			strValue =(string)param;
+			plainValue = strValue;
 		}else if(checkFloatPrefsKey(key)){
-			p4 =(float)param;
+			floatValue =(float)param;
 			// The float is written with the current culture's format and read back with
 			// Convert.ToSingle, also culture-dependent.
-			s = p4.ToString();
+			plainValue = floatValue.ToString();
 		}else{
-			p3 = (int)param;
-			s = p3.ToString();
+			intValue = (int)param;
+			plainValue = intValue.ToString();
 		}
 		
-		string getValue = AES256Cipher.Instance.AES_encrypt(s);
-		PlayerPrefs.SetString(key,getValue);
+		string encryptedValue = AES256Cipher.Instance.AES_encrypt(plainValue);
+		PlayerPrefs.SetString(key,encryptedValue);
 	}
 	
 	

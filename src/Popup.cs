@@ -52,10 +52,10 @@ public class Popup : EventManagerSingleTone<Popup> {
         if (stack.Count > 0){
             Hashtable table = stack.Pop();
 
-            GameObject obj = (table["gameObject"] as GameObject);
-            obj.SetActive(false);
+            GameObject popupObj = table["gameObject"] as GameObject;
+            popupObj.SetActive(false);
 
-            CALLBACK callback = (table["callback"] as CALLBACK);
+            CALLBACK callback = table["callback"] as CALLBACK;
             if (callback != null)
             {
                 object caller = table["caller"];
@@ -111,11 +111,11 @@ public class Popup : EventManagerSingleTone<Popup> {
 
             int id = (int)caller;
 
-            var prefab = GameObject.Instantiate(gObjCards[id-1]) as GameObject;
-            prefab.transform.parent = checkGameobject.transform.FindChild("boxGroup").FindChild("card").transform;
+            var cardObj = GameObject.Instantiate(gObjCards[id-1]);
+            cardObj.transform.parent = checkGameobject.transform.FindChild("boxGroup").FindChild("card").transform;
 
-            prefab.transform.localPosition = new Vector3(0, 0, 0);
-            prefab.transform.localScale = new Vector3(1, 1, 1);
+            cardObj.transform.localPosition = new Vector3(0, 0, 0);
+            cardObj.transform.localScale = new Vector3(1, 1, 1);
 
             TweenAlpha tween = checkGameobject.transform.FindChild("boxGroup").GetComponent<TweenAlpha>();
             tween.ResetToBeginning();
@@ -132,8 +132,8 @@ public class Popup : EventManagerSingleTone<Popup> {
         {
             int charm = (int)caller;
             
-            string str = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat(Localization.Get("LOVE_AB")+" +{0}", charm).ToString();
-            checkGameobject.transform.FindChild("boxGroup").FindChild("charm").FindChild("txt").GetComponent<UILabel>().text = str;
+            string charmText = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat(Localization.Get("LOVE_AB")+" +{0}", charm).ToString();
+            checkGameobject.transform.FindChild("boxGroup").FindChild("charm").FindChild("txt").GetComponent<UILabel>().text = charmText;
 
             TweenAlpha tween = checkGameobject.transform.FindChild("boxGroup").GetComponent<TweenAlpha> ().GetComponent<TweenAlpha>();
             tween.ResetToBeginning();
@@ -152,9 +152,9 @@ public class Popup : EventManagerSingleTone<Popup> {
         tweenBg.ResetToBeginning();
         tweenBg.PlayForward();
 
-        TweenScale tween2 = checkGameobject.transform.FindChild("boxGroup").GetComponent<TweenScale>();
-        tween2.ResetToBeginning();
-        tween2.PlayForward();
+        TweenScale tweenScale = checkGameobject.transform.FindChild("boxGroup").GetComponent<TweenScale>();
+        tweenScale.ResetToBeginning();
+        tweenScale.PlayForward();
         
 
         Hashtable table = new Hashtable ();

@@ -17,10 +17,10 @@ public class SoundOption : MonoSingleton<SoundOption>
 	/// </summary>
 	public static void setVolume()
 	{
-		float prefsFloat = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsFloat(MonoSingleton<PlayerPrefsManager>.Instance.BGM_VOLUME);
-		float prefsFloat2 = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsFloat(MonoSingleton<PlayerPrefsManager>.Instance.EFFECT_VOLUME);
-		AudioController.SetCategoryVolume("Bgm", prefsFloat);
-		bindEffectVolume(prefsFloat2);
+		float savedBgmVolume = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsFloat(MonoSingleton<PlayerPrefsManager>.Instance.BGM_VOLUME);
+		float savedEffectVolume = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsFloat(MonoSingleton<PlayerPrefsManager>.Instance.EFFECT_VOLUME);
+		AudioController.SetCategoryVolume("Bgm", savedBgmVolume);
+		bindEffectVolume(savedEffectVolume);
 	}
 
 	/// <summary>

@@ -68,16 +68,16 @@ public class TitleView : EventManager
 
 	public void viewGoldUI()
 	{
-		int @int = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
-		goldTxt.text = @int.ToString();
+		int gold = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
+		goldTxt.text = gold.ToString();
 	}
 
 	public void popupViewGoldUI()
 	{
-		int @int = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
+		int gold = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsGold();
 		for (int i = 0; i < uLabelPopupGoldTxt.Length; i++)
 		{
-			uLabelPopupGoldTxt[i].text = @int.ToString();
+			uLabelPopupGoldTxt[i].text = gold.ToString();
 		}
 	}
 

@@ -135,7 +135,7 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
         EventDelegate.Add(tweenAlpha.onFinished, finish);
     }
 
-    private void changemPrologueAni(){
+    private void changePrologueAni(){
         for(int i = 0; i < gObjPrologueAnis.Length; i++){
             gObjPrologueAnis[i].SetActive(false);    
         }
@@ -233,7 +233,7 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
 
         if(mStory_data.tag_type == 8 || mStory_data.tag_type == 9 || mStory_data.tag_type == 10 || mStory_data.tag_type == 11){
             mBackGroundChange = false;
-            changemPrologueAni();
+            changePrologueAni();
         }
 
         if(mStory_data.tag_type == 13){
@@ -311,7 +311,7 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
         mAniPanelFlag = true;
 
         if(type == 1){
-            GameObject tempObj = gObjAniIntro.transform.FindChild("img").gameObject;
+            GameObject introImg = gObjAniIntro.transform.FindChild("img").gameObject;
             // Row 7 also starts the intro background animation.
             if(mIndex == 7){
                 gObjAniIntro.transform.FindChild("bg").GetComponent<UI2DSpriteAnimation>().enabled = true; 
@@ -320,9 +320,9 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
             // If the panel is already showing, only the inner image fades out and back in around
             // the sprite swap.
             if(gObjAniIntro.activeSelf){
-                yield return StartCoroutine(fadeOut(tempObj));
-                tempObj.transform.FindChild("txt").GetComponent<UISprite>().spriteName = mStory_data.symbol_img;
-                yield return StartCoroutine(fadeIn(tempObj));
+                yield return StartCoroutine(fadeOut(introImg));
+                introImg.transform.FindChild("txt").GetComponent<UISprite>().spriteName = mStory_data.symbol_img;
+                yield return StartCoroutine(fadeIn(introImg));
             }
             else{
                 gObjAniIntro.transform.FindChild("img").FindChild("txt").GetComponent<UISprite>().spriteName = mStory_data.symbol_img;
@@ -331,12 +331,12 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
             }
         }
         else if(type == 2){
-             GameObject tempObj = gObjAniOutro.transform.FindChild("img").gameObject;
+             GameObject outroImg = gObjAniOutro.transform.FindChild("img").gameObject;
 
             if(gObjAniOutro.activeSelf){
-                yield return StartCoroutine(fadeOut(tempObj));
-                tempObj.GetComponent<UISprite>().spriteName = mStory_data.symbol_img;
-                yield return StartCoroutine(fadeIn(tempObj));
+                yield return StartCoroutine(fadeOut(outroImg));
+                outroImg.GetComponent<UISprite>().spriteName = mStory_data.symbol_img;
+                yield return StartCoroutine(fadeIn(outroImg));
             }
             else{
                 gObjAniOutro.transform.FindChild("img").GetComponent<UISprite>().spriteName = mStory_data.symbol_img;
@@ -394,7 +394,7 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
         // ani 0, 1 and 3 do nothing here; 2 shakes the camera, 4 fades the character in, and 5 and
         // 6 slide it left or right.
         if(story_data.ani >= 0){
-            GameObject tempObj = findCharacter(story_data);
+            GameObject charObj = findCharacter(story_data);
 
             switch(story_data.ani){
                 case 0 : yield break;
@@ -402,19 +402,19 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
                 case 2 : mCameraShake.PlayCameraShake(); yield break;
                 case 3 : yield break;
                 case 4 : //나타남..
-                    if(tempObj != null){
-                        yield return StartCoroutine(fadeIn(tempObj));
+                    if(charObj != null){
+                        yield return StartCoroutine(fadeIn(charObj));
                     }
                     yield break;
                 case 5 :
-                    if(tempObj != null){
-                        yield return StartCoroutine(CharacterMove(tempObj, mVecLeft));     
+                    if(charObj != null){
+                        yield return StartCoroutine(CharacterMove(charObj, mVecLeft));     
                     }
                     yield break;
 
                 case 6 :
-                    if(tempObj != null){
-                        yield return StartCoroutine(CharacterMove(tempObj, mVecRight));     
+                    if(charObj != null){
+                        yield return StartCoroutine(CharacterMove(charObj, mVecRight));     
                     }
                     yield break;
             }
@@ -427,37 +427,37 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
     private IEnumerator CharacterMove(GameObject charObj, Vector3 moveVec){
         Main.mBtnClickOff = true;
 
-        float ff = 0f;
-        GameObject tempObj = charObj;
+        float lerpFactor = 0f;
+        GameObject moveObj = charObj;
         // Taro is positioned through its child object of the same name, not its root.
         if("Taro".Equals(charObj.name)){
-            tempObj =  charObj.transform.FindChild("Taro").gameObject;
+            moveObj =  charObj.transform.FindChild("Taro").gameObject;
         }
 
-        Vector3 nowVec = tempObj.transform.localPosition;
+        Vector3 nowVec = moveObj.transform.localPosition;
         while(true){
             // Lerp factor rises by 5 per second, so the slide runs about 0.2 seconds.
-            ff += Time.deltaTime * 5f;
+            lerpFactor += Time.deltaTime * 5f;
 
-            Vector3 nowChrVec = tempObj.transform.localPosition;
+            Vector3 nowChrVec = moveObj.transform.localPosition;
             if(nowChrVec == moveVec){
-                if(tempObj.transform.localPosition.y >= moveVec.y){
-                    ff = 0f;
+                if(moveObj.transform.localPosition.y >= moveVec.y){
+                    lerpFactor = 0f;
                     Main.mBtnClickOff = false;
                     yield break;
                 }
             }
 
-            tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, ff);
+            moveObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, lerpFactor);
             yield return new WaitForEndOfFrame();
         }
     }
 
     public void setCharacter(DialogTable story_data) {
         defaultCharacterOff();
-        GameObject character = findCharacter(story_data);
+        GameObject charObj = findCharacter(story_data);
 
-        if(character != null){
+        if(charObj != null){
             // ani 5 and 6 leave the position to CharacterMove so the slide starts from where the
             // character already stands.
             if(story_data.ani != 5 && story_data.ani != 6){
@@ -465,24 +465,24 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
                     Vector3 vec = new Vector3(0f, 0f, 0f);
                     vec = setSaebomChrPos(story_data.chrPos);
                     
-                    character.transform.localPosition = vec;
+                    charObj.transform.localPosition = vec;
                 }
                 else{
                     Vector3 vec = new Vector3(0f, 0f, 0f);
                     vec = setChrPos(story_data.chrPos);
 
-                    if("Taro".Equals(character.name)){
-                        character.transform.FindChild("Taro").localPosition = vec;    
+                    if("Taro".Equals(charObj.name)){
+                        charObj.transform.FindChild("Taro").localPosition = vec;    
                     }
                     else{
-                        character.transform.localPosition = vec;    
+                        charObj.transform.localPosition = vec;    
                     }  
                 }
             }
         }
         
         string spriteName = story_data.face_0;
-        if(character != null){
+        if(charObj != null){
             if(!string.Empty.Equals(story_data.character) && !Localization.Get("SAEBOM_CHILD").Equals(story_data.character)){
                 if(Localization.Get("HATAERIM").Equals(story_data.character)
                     || Localization.Get("SEOYEONGJO").Equals(story_data.character)
@@ -490,27 +490,27 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
                 ){
                     // Face sprite names are split on '_' and the second part must parse as an int;
                     // face number 1 shows the animated face in place of the static sprite.
-                    string[] tempSpriteName = spriteName.Split(new char[]{'_'});
-                    int idx = int.Parse(tempSpriteName[1]);
+                    string[] spriteNameParts = spriteName.Split(new char[]{'_'});
+                    int idx = int.Parse(spriteNameParts[1]);
                     if(idx == 1){
-                        character.transform.FindChild("face").gameObject.SetActive(false);
-                        character.transform.FindChild("face_ani").gameObject.SetActive(true);
+                        charObj.transform.FindChild("face").gameObject.SetActive(false);
+                        charObj.transform.FindChild("face_ani").gameObject.SetActive(true);
                     }
                     else{
-                        character.transform.FindChild("face").gameObject.SetActive(true);
-                        character.transform.FindChild("face_ani").gameObject.SetActive(false);
-                        character.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
+                        charObj.transform.FindChild("face").gameObject.SetActive(true);
+                        charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+                        charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
                     }
                 }
                 else if(Localization.Get("TARO").Equals(story_data.character)){
                     gObjTaro.transform.FindChild("Taro").GetComponent<Taro>().characterSetting(spriteName, null);
                 }
                 else{
-                    character.GetComponent<UISprite>().spriteName = spriteName;     
+                    charObj.GetComponent<UISprite>().spriteName = spriteName;     
                 }
             }
 
-            character.SetActive(true);
+            charObj.SetActive(true);
         }
     }
 
@@ -518,23 +518,23 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
     /// Returns null for an empty or unknown name, so narration rows show no character.
     /// </summary>
     private GameObject findCharacter(DialogTable story_data){
-        GameObject character = null;
+        GameObject charObj = null;
         if(!string.Empty.Equals(story_data.character)){
             if(Localization.Get("SAEBOM_CHILD").Equals(story_data.character)){
-                character = gObjSaebom;
+                charObj = gObjSaebom;
             }
             // 1 : 하태림 2 : 서영조 3 : 이유하
             else if(Localization.Get("HATAERIM").Equals(story_data.character)
                 ||Localization.Get("SEOYEONGJO").Equals(story_data.character)
                 ||Localization.Get("LEEUHA").Equals(story_data.character)            
             ){
-                character = findMenObject(story_data.character);
+                charObj = findMenObject(story_data.character);
             }
             else if(Localization.Get("TARO").Equals(story_data.character)){
-                character = gObjTaro;
+                charObj = gObjTaro;
             }
         }
-        return character;
+        return charObj;
     }
 
     private GameObject findMenObject(string characterName){
@@ -643,7 +643,7 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
 
                 if(mPrologueAniFlag){
                     mPrologueAniFlag = false;
-                    changemPrologueAni();
+                    changePrologueAni();
                 }
 
                 // A tag_type 12 background change also hides all prologue animations.

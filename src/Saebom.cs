@@ -138,8 +138,7 @@ public class Saebom : MonoBehaviour{
 			{
 				string newHairBack = "";
 				string newHairTop = "";
-				int hair = hairNo;
-				switch (hair)
+				switch (hairNo)
 				{
 				case 0:
 					newHairBack = "g1_h_back_2";

@@ -143,10 +143,10 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 				string[] choice_arr = choice_str.Split('_');
 				
 				int idx = int.Parse (choice_arr[0]);
-				int number = int.Parse (choice_arr[1]);
+				int answer = int.Parse (choice_arr[1]);
 				
 				mIndex = idx + 1;
-				mChoiceNumber = number;
+				mChoiceNumber = answer;
 				
 				reLoadPlayData();
 			}
@@ -451,7 +451,7 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 	}
 
 	// 에피소드 프롤로그 애니
-	void changemPrologueAni()
+	void changePrologueAni()
 	{
 		for(int i=0; i<gObjPrologueAnis.Length; i++)
 		{
@@ -523,10 +523,10 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			{
 				// Symbol names carry a 1-based number in their third "_" field, which indexes
 				// SYMBOL_IMG_BACKGROUND. "x_y_3" reads entry 2.
-				int num = int.Parse(mStory_data.symbol_img.Split('_')[2]);
+				int symbolNo = int.Parse(mStory_data.symbol_img.Split('_')[2]);
 				string backImg = string.Empty;
 				
-				int symbolBackGroundType = MonoSingleton<Strings>.Instance.SYMBOL_IMG_BACKGROUND[num - 1];
+				int symbolBackGroundType = MonoSingleton<Strings>.Instance.SYMBOL_IMG_BACKGROUND[symbolNo - 1];
 				
 				switch(symbolBackGroundType)
 				{
@@ -817,22 +817,22 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			{
 				if(gObjSkillPanel.transform.FindChild(prefabName) == null)
 				{
-					GameObject tempObj = Instantiate(skillCut) as GameObject;
-					tempObj.name = prefabName;
-					tempObj.transform.parent = gObjSkillPanel.transform;
-					tempObj.transform.localPosition = new Vector3(0, 0, 0);
-					tempObj.transform.localScale = new Vector3(1, 1, 1);
+					GameObject skillObj = Instantiate(skillCut);
+					skillObj.name = prefabName;
+					skillObj.transform.parent = gObjSkillPanel.transform;
+					skillObj.transform.localPosition = new Vector3(0, 0, 0);
+					skillObj.transform.localScale = new Vector3(1, 1, 1);
 				}
 			}
 			else
 			{
 				Main.mBtnClickOff = true;
 
-				GameObject tempObj = Instantiate(skillCut) as GameObject;
-				tempObj.name = prefabName;
-				tempObj.transform.parent = gObjSkillPanel.transform;
-				tempObj.transform.localPosition = new Vector3(0, 0, 0);
-				tempObj.transform.localScale = new Vector3(1, 1, 1);
+				GameObject skillObj = Instantiate(skillCut);
+				skillObj.name = prefabName;
+				skillObj.transform.parent = gObjSkillPanel.transform;
+				skillObj.transform.localPosition = new Vector3(0, 0, 0);
+				skillObj.transform.localScale = new Vector3(1, 1, 1);
 				
 				string aniName = string.Empty;
 				
@@ -847,7 +847,7 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 						AppendFormat ("Skill{0}", story_data.skill_no).ToString ();
 				}
 				
-				tempObj.GetComponent<Animation> ().Play (aniName);
+				skillObj.GetComponent<Animation> ().Play (aniName);
 			}
 		}
 	}
@@ -911,7 +911,7 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 
 		if(story_data.ani >= 0)
 		{
-			GameObject tempObj = findCharacter(story_data);
+			GameObject charObj = findCharacter(story_data);
 			
 			switch(story_data.ani)
 			{
@@ -924,13 +924,13 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			case 3:
 				gObjFocusLine.SetActive(true);break;
 			case 4:	//페이드인
-				if(tempObj != null)
+				if(charObj != null)
 				{
-					yield return StartCoroutine(fadeIn(tempObj));
+					yield return StartCoroutine(fadeIn(charObj));
 				}
 				break;
 			case 5: // 이동
-				if(tempObj != null)
+				if(charObj != null)
 				{
 					Vector3 newVec = new Vector3(0, 0, 0);
 					
@@ -957,12 +957,12 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 						}
 					}
 
-					yield return StartCoroutine(CharacterMove(tempObj, newVec));
+					yield return StartCoroutine(CharacterMove(charObj, newVec));
 				}
 				break; 
 			case 6: // 등장
 				// 일단 이동처럼
-				if(tempObj != null)
+				if(charObj != null)
 				{
 					Vector3 newVec = new Vector3(0, 0, 0);
 					
@@ -989,7 +989,7 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 						}
 					}
 					
-					yield return StartCoroutine(CharacterMove(tempObj, newVec));
+					yield return StartCoroutine(CharacterMove(charObj, newVec));
 				}
 				break;
 			}
@@ -1000,36 +1000,36 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 	{
         Main.mBtnClickOff = true;
 
-		float fff= 0.0f;
-		GameObject tempObj = charObj;
+		float lerpFactor= 0.0f;
+		GameObject moveObj = charObj;
 		
 		// For Taro the inner child object is moved and placed, not the outer one.
 		if("Taro".Equals(charObj.name))
 		{
-			tempObj = charObj.transform.FindChild("Taro").gameObject;
+			moveObj = charObj.transform.FindChild("Taro").gameObject;
 		}
 		
-		Vector3 nowVec = tempObj.transform.localPosition;
+		Vector3 nowVec = moveObj.transform.localPosition;
 		
 		while(true)
 		{
 			// The lerp factor grows by 5 per second, so a move reaches its target in about 0.2
 			// seconds; at 60 frames that is near 12 frames.
-			fff += Time.deltaTime*5f;
+			lerpFactor += Time.deltaTime*5f;
 
 			// The move ends once the character stands at the target, from either side, and only
 			// then are clicks released.
-			if(tempObj.transform.localPosition == moveVec)
+			if(moveObj.transform.localPosition == moveVec)
 			{
-				if(tempObj.transform.localPosition.y >= moveVec.y)
+				if(moveObj.transform.localPosition.y >= moveVec.y)
 				{
-                    fff = 0.0f;
+                    lerpFactor = 0.0f;
                     Main.mBtnClickOff = false;
 					break;
 				}
 			}
 			
-			tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, fff);	
+			moveObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, lerpFactor);	
 			yield return new WaitForEndOfFrame();
 		}
 	}
@@ -1039,9 +1039,9 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 		// 캐릭터 오프시키고
 		defaultCharacterOff();
 
-		GameObject tempObj = findCharacter(story_data);
+		GameObject charObj = findCharacter(story_data);
 
-		if(tempObj != null)
+		if(charObj != null)
 		{
 			// Move and entrance rows (ani 5 and 6) are placed by setEffect, so their position is
 			// not set here.
@@ -1049,13 +1049,13 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			{	
 				Vector3 newVec = setChrPos(story_data);
 				
-				if("Taro".Equals(tempObj.name))
+				if("Taro".Equals(charObj.name))
 				{
-					tempObj.transform.FindChild("Taro").localPosition = newVec;
+					charObj.transform.FindChild("Taro").localPosition = newVec;
 				}
 				else
 				{
-					tempObj.transform.localPosition = newVec;
+					charObj.transform.localPosition = newVec;
 				}
 			}
 		}
@@ -1085,7 +1085,7 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 		}
 		
 		// 캐릭터 확인 후 on
-		if(tempObj != null)
+		if(charObj != null)
 		{
 			if(!string.Empty.Equals(story_data.character))
 			{
@@ -1103,14 +1103,14 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 
 					if(isAni == 1)
 					{
-						tempObj.transform.FindChild("face").gameObject.SetActive(false);
-						tempObj.transform.FindChild("face_ani").gameObject.SetActive(true);
+						charObj.transform.FindChild("face").gameObject.SetActive(false);
+						charObj.transform.FindChild("face_ani").gameObject.SetActive(true);
 					}
 					else
 					{
-						tempObj.transform.FindChild("face").gameObject.SetActive(true);
-						tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-						tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = face;
+						charObj.transform.FindChild("face").gameObject.SetActive(true);
+						charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+						charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = face;
 					}
 				}
 				else if(Localization.Get("LEEJAEMIN").Equals(story_data.character)
@@ -1118,10 +1118,10 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 				{
 					if(Localization.Get("LEEJAEMIN").Equals(story_data.character))
 					{
-						tempObj.transform.FindChild("face").gameObject.SetActive(true);
-						tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-						tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = face;
-						tempObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = "b4_body";
+						charObj.transform.FindChild("face").gameObject.SetActive(true);
+						charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+						charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = face;
+						charObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = "b4_body";
 					}
 					else if(Localization.Get("LEEJAEHA").Equals(story_data.character))
 					{
@@ -1129,17 +1129,17 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 						
 						if(isAni == 1)
 						{
-							tempObj.transform.FindChild("face").gameObject.SetActive(false);
-							tempObj.transform.FindChild("face_ani").gameObject.SetActive(true);
+							charObj.transform.FindChild("face").gameObject.SetActive(false);
+							charObj.transform.FindChild("face_ani").gameObject.SetActive(true);
 						}
 						else
 						{
-							tempObj.transform.FindChild("face").gameObject.SetActive(true);
-							tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-							tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = face;
+							charObj.transform.FindChild("face").gameObject.SetActive(true);
+							charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+							charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = face;
 						}
 
-						tempObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = "b5_body";
+						charObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = "b5_body";
 					}
 				}
 				else if(Localization.Get("TARO").Equals(story_data.character))
@@ -1149,40 +1149,40 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 				else if(Localization.Get("NARI").Equals(story_data.character)
 				        ||Localization.Get("TEACHER").Equals(story_data.character))
 				{
-					tempObj.GetComponent<UISprite>().spriteName = face;
+					charObj.GetComponent<UISprite>().spriteName = face;
 					
 					string bodyImg = string.Empty;
 
 					if(Localization.Get("NARI").Equals(story_data.character))
 					{
-						bodyImg = ("g2_body");
+						bodyImg = "g2_body";
 					}
 					else if(Localization.Get("TEACHER").Equals(story_data.character))
 					{
-						bodyImg = ("g3_body");
+						bodyImg = "g3_body";
 					}
-					tempObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = bodyImg;
+					charObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = bodyImg;
 				}
 				else
 				{
-					tempObj.GetComponent<UISprite>().spriteName = face;
+					charObj.GetComponent<UISprite>().spriteName = face;
 				}
 		
 			}
 			
-			tempObj.SetActive(true);
+			charObj.SetActive(true);
 		}
 	}
 
 	GameObject findCharacter(DialogTable story_data)
 	{
-		GameObject tempObj = null;
+		GameObject charObj = null;
 
 		if(!string.Empty.Equals(story_data.character))
 		{
 			if(Localization.Get("SAEBOM_FULLNAME").Equals(story_data.character))
 			{
-				tempObj = gObjSaebom;
+				charObj = gObjSaebom;
 			}
 			else if(Localization.Get("HATAERIM").Equals(story_data.character)
 			   ||Localization.Get("SEOYEONGJO").Equals(story_data.character)
@@ -1190,38 +1190,38 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			   ||Localization.Get("LEEJAEMIN").Equals(story_data.character)
 			   ||Localization.Get("LEEJAEHA").Equals(story_data.character))
 			{
-				tempObj = findMenObject(story_data.character);
+				charObj = findMenObject(story_data.character);
 			}
 			else if(Localization.Get("TARO").Equals(story_data.character))
 			{
-				tempObj = gObjTaro;
+				charObj = gObjTaro;
 			}
 			else if(Localization.Get("NARI").Equals(story_data.character)
 			        ||Localization.Get("TEACHER").Equals(story_data.character))
 			{
-				tempObj = gObjOtherGirl;
+				charObj = gObjOtherGirl;
 			}
 			else
 			{
-				tempObj = gObjOther;
+				charObj = gObjOther;
 			}
 		}
 
-		return tempObj;
+		return charObj;
 	}
 
 	void saebomLookChange(string faceName)
 	{
-		int clothIndex = -1;
+		int hairNo = -1;
 		string dress = null;
 		string accessory = null;
 
-		int isDrew = -1;
-		int isEarrIng = -1;
+		int clothesNo = -1;
+		int accessoryNo = -1;
 
 		// Each of the three worn item slots is read; a later slot overwrites a value of the same
-		// kind set by an earlier one. Values 1, 4, 7 pick outfit 0 to 2; 2, 5, 8 dress 1 to 3; 3,
-		// 6, 9 earring 0 to 2; 21 to 23 the fourth tier of each.
+		// kind set by an earlier one. Values 1, 4, 7 pick hair 0 to 2; 2, 5, 8 clothes 1 to 3; 3,
+		// 6, 9 accessory 0 to 2; 21 to 23 the fourth tier of each.
 		for(int i=0; i<3; i++)
 		{
 			string key = MonoSingleton<Strings>.Instance.sbBuilder ().
@@ -1229,24 +1229,22 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			
 			int value = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(key);
 			
-			int number = value;
-			
-			switch(number)
+			switch(value)
 			{
 				case 1:
 				case 4:
 				case 7:
 				if(value == 1)
 				{
-					clothIndex = 0;
+					hairNo = 0;
 				}
 				else if(value == 4)
 				{
-					clothIndex = 1;
+					hairNo = 1;
 				}
 				else if(value == 7)
 				{
-					clothIndex = 2;
+					hairNo = 2;
 				}
 				break;
 
@@ -1256,15 +1254,15 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 				case 8:
 				if(value == 2)
 				{
-					isDrew = 1;
+					clothesNo = 1;
 				}
 				else if(value == 5)
 				{
-					isDrew = 2;
+					clothesNo = 2;
 				}
 				else if(value == 8)
 				{
-					isDrew = 3;
+					clothesNo = 3;
 				}
 				break;
 
@@ -1273,15 +1271,15 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 				case 9:
 				if(value == 3)
 				{
-					isEarrIng = 0;
+					accessoryNo = 0;
 				}
 				else if(value == 6)
 				{
-					isEarrIng = 1;
+					accessoryNo = 1;
 				}
 				else if(value == 9)
 				{
-					isEarrIng = 2;
+					accessoryNo = 2;
 				}
 				break;
 
@@ -1291,39 +1289,39 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 				case 23:
 				if (value.Equals (21))
 				{
-					clothIndex = 3;
+					hairNo = 3;
 				} 
 				else if (value.Equals (22))
 				{
-					isDrew = 4;
+					clothesNo = 4;
 				}
 				else if (value.Equals (23))
 				{
-					isEarrIng = 3;
+					accessoryNo = 3;
 				}
 				break;
 			}
 		}
 		
-		if(isDrew >= 0)
+		if(clothesNo >= 0)
 		{
-			dress = MonoSingleton<ImgDatas>.Instance.GIRL_CLOTHES[isDrew];
+			dress = MonoSingleton<ImgDatas>.Instance.GIRL_CLOTHES[clothesNo];
 		}
 		else
 		{
 			dress = null;
 		}
 
-		if(isEarrIng >= 0)
+		if(accessoryNo >= 0)
 		{
-			accessory = MonoSingleton<ImgDatas>.Instance.GIRL_ACCESSORY[isEarrIng];
+			accessory = MonoSingleton<ImgDatas>.Instance.GIRL_ACCESSORY[accessoryNo];
 		}
 		else
 		{
 			accessory = null;
 		}
 
-		gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, clothIndex, dress, accessory);
+		gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, hairNo, dress, accessory);
 		
 		
 	}
@@ -1568,9 +1566,9 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 			string card_key = MonoSingleton<Strings>.Instance.sbBuilder ().
 				AppendFormat ("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.MAGIC_CARD, i).ToString ();	
 			
-			int tempCount = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(card_key);
+			int ownedCount = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(card_key);
 
-			if(tempCount > 0)
+			if(ownedCount > 0)
 			{
 				cardCount++;
 			}
@@ -1649,7 +1647,7 @@ public class Story_Event : EventManagerSingleTone<Story_Event>
 
                 if(mPrologueAniFlag)
                 {
-                    changemPrologueAni();
+                    changePrologueAni();
                 }
 				
 				// Tag 12 closes any prologue animation while the screen is black.

@@ -55,8 +55,7 @@ public class Tutorial_Event : EventManagerSingleTone<Tutorial_Event>
     private void setItemData()
     {
         int nowItemLevel = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(PlayerPrefsManager.Instance.MAGIC_CLOTHES);
-        string spriteName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("character_clothes_tran_{0}", nowItemLevel + 1).ToString();
-        gObjTopClothesInfo.transform.FindChild("img").GetComponent<UISprite>().spriteName = spriteName;
+        gObjTopClothesInfo.transform.FindChild("img").GetComponent<UISprite>().spriteName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("character_clothes_tran_{0}", nowItemLevel + 1).ToString();
         // 별이미지 바꿔줌.
         for (int i = 0; i < gObjClothesStar.Length; i++)
         {
@@ -257,9 +256,9 @@ public class Tutorial_Event : EventManagerSingleTone<Tutorial_Event>
                 break;
         }
     }
-    private void openTab(bool flag)
+    private void openTab(bool firstTab)
     {
-        if(flag)
+        if(firstTab)
         {
             tabs[0].Set(true);
             tabs[1].Set(false);
@@ -288,12 +287,12 @@ public class Tutorial_Event : EventManagerSingleTone<Tutorial_Event>
             }
         }
     }
-    private void setCardUI(GameObject obj, bool flag)
+    private void setCardUI(GameObject uiCard, bool owned)
     {
-        obj.transform.parent.GetComponent<BoxCollider2D>().enabled = flag;
-        obj.transform.FindChild("bg").gameObject.SetActive(flag);
-        obj.transform.FindChild("icon").gameObject.SetActive(flag);
-        obj.transform.FindChild("name").gameObject.SetActive(flag);
+        uiCard.transform.parent.GetComponent<BoxCollider2D>().enabled = owned;
+        uiCard.transform.FindChild("bg").gameObject.SetActive(owned);
+        uiCard.transform.FindChild("icon").gameObject.SetActive(owned);
+        uiCard.transform.FindChild("name").gameObject.SetActive(owned);
     }
     private int setCardCount(int cardNo)
     {
@@ -393,7 +392,7 @@ public class Tutorial_Event : EventManagerSingleTone<Tutorial_Event>
         {
             removeCardChild();
             yield return StartCoroutine(fadeOut(changeInfo.transform.FindChild("defaultCard").gameObject));
-            GameObject cardObj = Instantiate(cards[cardNo - 1]) as GameObject;
+            GameObject cardObj = Instantiate(cards[cardNo - 1]);
             cardObj.transform.parent = changeInfo.transform.FindChild("card").transform;
             cardObj.transform.localPosition = new Vector3(0, 0, 0);
             cardObj.transform.localScale = new Vector3(1, 1, 1);

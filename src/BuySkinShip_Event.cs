@@ -40,9 +40,9 @@ public class BuySkinShip_Event : EventManager
 		}
 	} 
 
-	void HideObject(GameObject[] _obj){
-		for(int i=0; i<_obj.Length; i++){
-			_obj[i].SetActive(false);
+	void HideObject(GameObject[] objects){
+		for(int i=0; i<objects.Length; i++){
+			objects[i].SetActive(false);
 		}
 	}
 

@@ -6,8 +6,8 @@ public class DataPaser : MonoSingleton<DataPaser>
 {
 	public string makeDirectory(string path, string dirName)
 	{
-		string returnName = path + "/" + dirName;
-		System.IO.DirectoryInfo Folder = new System.IO.DirectoryInfo(returnName);
+		string dirPath = path + "/" + dirName;
+		System.IO.DirectoryInfo Folder = new System.IO.DirectoryInfo(dirPath);
 		if(!Folder.Exists)
 		{
 			Folder.Create();
@@ -43,11 +43,11 @@ public class DataPaser : MonoSingleton<DataPaser>
 	}
 
 	//SkinShipElement에서 사용하는 xml데이터 설정
-	public void getSkinShipData(int param)
+	public void getSkinShipData(int dateNo)
 	{
-		string xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/SkinShip/SkinShip_{0}", param).ToString();
-		List<SkinShipData> dialogTable = XmlParser.Read<SkinShipData>(xmlName, false, false, false);
-		DataInfo.Instance.setSkinShipDataList(dialogTable);
+		string xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/SkinShip/SkinShip_{0}", dateNo).ToString();
+		List<SkinShipData> skinShipData = XmlParser.Read<SkinShipData>(xmlName, false, false, false);
+		DataInfo.Instance.setSkinShipDataList(skinShipData);
 	}
 
 	//SkinShipScene에서 사용하는 xml데이터 설정
@@ -66,12 +66,12 @@ public class DataPaser : MonoSingleton<DataPaser>
 		DataInfo.Instance.setSkinShipBtnDataList(myBtnData);
 	}
 
-	public void getEndingData(int param, bool endingFlag)
+	public void getEndingData(int menNo, bool endingFlag)
 	{
-		string xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/SkinShip/SkinShip_{0}", param).ToString();
+		string xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/SkinShip/SkinShip_{0}", menNo).ToString();
 		if(endingFlag)
 		{
-			xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/Ending/Happy_Ending_{0}", param).ToString();
+			xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/Ending/Happy_Ending_{0}", menNo).ToString();
 		}
 		else
 		{
@@ -82,16 +82,16 @@ public class DataPaser : MonoSingleton<DataPaser>
 		DataInfo.Instance.setDialogTableList(dialogTable);
 	}
 
-	public void getMagicTestData(int param)
+	public void getMagicTestData(int menNo)
 	{
-		string xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/MagicTest/MagicTest_{0}", param).ToString();
+		string xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/MagicTest/MagicTest_{0}", menNo).ToString();
 		List<DialogTable> dialogTable = XmlParser.Read<DialogTable>(xmlName, false, false, false);
 		DataInfo.Instance.setDialogTableList(dialogTable);
 	}
 
-	public void getDateStartData(int param)
+	public void getDateStartData(int menNo)
 	{
-		string xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/DateStart/AskingForDate_{0}", param).ToString();
+		string xmlName = Strings.Instance.sbBuilder().AppendFormat("DataXML/DateStart/AskingForDate_{0}", menNo).ToString();
 		List<DialogTable> dialogTable = XmlParser.Read<DialogTable>(xmlName, false, false, false);
 		DataInfo.Instance.setDialogTableList(dialogTable);
 	}

@@ -8,10 +8,10 @@ public class DateIllust : MonoBehaviour
 	/// <summary>
 	/// 1 turns the illustration on, 2 turns it off, and any other value does nothing.
 	/// </summary>
-	public void objectOnOff(int flag){
-		if(flag == 1){ // ON
+	public void objectOnOff(int onOff){
+		if(onOff == 1){ // ON
 			mDateStoryEvent.illustOnByObjectOnOff();
-		}else if(flag == 2){ // OFF
+		}else if(onOff == 2){ // OFF
 			mDateStoryEvent.illustOffByObjectOnOff();
 		}
 	}

@@ -83,8 +83,7 @@ public class DateMap_Event : EventManager
                                         MonoSingleton<PlayerPrefsManager>.Instance.GIRL_ITEM_ON,
                                         i.ToString()).ToString();
 
-            int value = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(sPrefsKey);
-            girlItems[i] = value;
+            girlItems[i] = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(sPrefsKey);
         }
 
         List<int> lstUnlockNo = new List<int>();
@@ -163,8 +162,8 @@ public class DateMap_Event : EventManager
             }
 
             // Enabling the TweenScale starts the unlocked place's image animation.
-            TweenScale tscaComp = items[lstUnlockNo[i]].transform.FindChild("img").GetComponent<TweenScale>();
-            tscaComp.enabled = true;
+            TweenScale tweenScale = items[lstUnlockNo[i]].transform.FindChild("img").GetComponent<TweenScale>();
+            tweenScale.enabled = true;
             items[lstUnlockNo[i]].transform.FindChild("lock").gameObject.SetActive(false);
         }
 

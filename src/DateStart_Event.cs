@@ -340,9 +340,9 @@ public class DateStart_Event : EventManager
 
     private void saebomLookChange(string faceName)
     {
-        // Slot values map to fixed groups. For example, 1/4/7 give clothes 0/1/2 and 21 gives 3.
+        // Slot values map to fixed groups. For example, 1/4/7 give hairNo 0/1/2 and 21 gives 3.
         // If several slots hold the same group, the later slot wins.
-        int clothes = -1, clotheAdd = -1, acc = -1;
+        int hairNo = -1, clothesNo = -1, accessoryNo = -1;
         string strClothesName = null;
         string strAccessoryName = null;
         for (int i = 0; i < 3; i++)
@@ -357,32 +357,32 @@ public class DateStart_Event : EventManager
                 case 1:
                 case 4:
                 case 7:
-                    if (value == 1) clothes = 0;
-                    else if (value == 4) clothes = 1;
-                    else if (value == 7) clothes = 2;
+                    if (value == 1) hairNo = 0;
+                    else if (value == 4) hairNo = 1;
+                    else if (value == 7) hairNo = 2;
                     break;
                 case 2:
                 case 5:
                 case 8:
-                    if (value == 2) clotheAdd = 1;
-                    else if (value == 5) clotheAdd = 2;
-                    else if (value == 8) clotheAdd = 3;
+                    if (value == 2) clothesNo = 1;
+                    else if (value == 5) clothesNo = 2;
+                    else if (value == 8) clothesNo = 3;
                     break;
                 case 3:
                 case 6:
                 case 9:
-                    if (value == 3) acc = 0;
-                    else if (value == 6) acc = 1;
-                    else if (value == 9) acc = 2;
+                    if (value == 3) accessoryNo = 0;
+                    else if (value == 6) accessoryNo = 1;
+                    else if (value == 9) accessoryNo = 2;
                     break;
                 case 21:
-                    if (value.Equals(21)) clothes = 3;
+                    if (value.Equals(21)) hairNo = 3;
                     break;
                 case 22:
-                    if (value.Equals(22)) clotheAdd = 4;
+                    if (value.Equals(22)) clothesNo = 4;
                     break;
                 case 23:
-                    if (value.Equals(23)) acc = 3;
+                    if (value.Equals(23)) accessoryNo = 3;
                     break;
                 default:
                     break;
@@ -391,37 +391,37 @@ public class DateStart_Event : EventManager
         }
         // -1 means nothing is equipped in that group, so the setting receives null instead of a
         // name.
-        if (clotheAdd >= 0)
+        if (clothesNo >= 0)
         {
-            strClothesName = MonoSingleton<ImgDatas>.Instance.GIRL_CLOTHES[clotheAdd];
+            strClothesName = MonoSingleton<ImgDatas>.Instance.GIRL_CLOTHES[clothesNo];
         }
         else
         {
             strClothesName = null;
         }
 
-        if (acc >= 0)
+        if (accessoryNo >= 0)
         {
-            strAccessoryName = MonoSingleton<ImgDatas>.Instance.GIRL_ACCESSORY[acc];
+            strAccessoryName = MonoSingleton<ImgDatas>.Instance.GIRL_ACCESSORY[accessoryNo];
         }
         else
         {
             strAccessoryName = null;
         }
 
-        gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, clothes, strClothesName, strAccessoryName);
+        gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, hairNo, strClothesName, strAccessoryName);
     }
 
     private void taroLookChange(string faceName)
     {
-        int prefsInt = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(MonoSingleton<PlayerPrefsManager>.Instance.TARO_ITEM_ON);
+        int taroItemNo = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(MonoSingleton<PlayerPrefsManager>.Instance.TARO_ITEM_ON);
         
         string clothes = null;
-        if (prefsInt > 0)
+        if (taroItemNo > 0)
         {
             // A Taro item value is 1-based, so value 1 selects TARO_CLOTHES[0], and 0 means no
             // clothes.
-            clothes = MonoSingleton<ImgDatas>.Instance.TARO_CLOTHES[prefsInt - 1];
+            clothes = MonoSingleton<ImgDatas>.Instance.TARO_CLOTHES[taroItemNo - 1];
         }
 
         gObjTaro.transform.FindChild("Taro").GetComponent<Taro>().characterSetting(faceName, clothes);

@@ -70,10 +70,10 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
         ScreenshotManager.OnImageSaved += ImageSaved;
         // The count label is filled in OnEnable, which runs before Start, so the label is already
         // set when the scene first shows.
-        string m_strPrefsInt = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, findMenNo()).ToString();
-        int m_GetSaveSetting = PlayerPrefsManager.Instance.getPrefsInt(m_strPrefsInt);
+        string countKey = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, findMenNo()).ToString();
+        int skinShipCount = PlayerPrefsManager.Instance.getPrefsInt(countKey);
         gObjSkinShipCount.transform.FindChild("Skinship_count").FindChild("txt").GetComponent<UILabel>().text =
-              Strings.Instance.sbBuilder().AppendFormat(Localization.Get("H_COUNT"), m_GetSaveSetting).ToString();
+              Strings.Instance.sbBuilder().AppendFormat(Localization.Get("H_COUNT"), skinShipCount).ToString();
         if (mDateNo > -1)
         {
             DataPaser.Instance.getDataXMLTable("date", mDateNo);
@@ -203,8 +203,8 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
             if (mSkinShipTouchFlag)
                 return;
 
-            string m_strPrefsInt = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, findMenNo()).ToString();
-            int m_GetSkinCount = PlayerPrefsManager.Instance.getPrefsInt(m_strPrefsInt);
+            string countKey = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, findMenNo()).ToString();
+            int m_GetSkinCount = PlayerPrefsManager.Instance.getPrefsInt(countKey);
 
             // The warning popup appears only when touches remain on a touch illustration, so the
             // player is not asked to confirm when nothing would be lost.
@@ -238,10 +238,10 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
             // buySkinShipCallBack or after the voice delay in PlaySkinShipVoice.
             mSkinShipTouchFlag =true;
 
-            string m_strPrefsInt = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, findMenNo()).ToString();
-            int m_GetSaveSetting = PlayerPrefsManager.Instance.getPrefsInt(m_strPrefsInt);
+            string countKey = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, findMenNo()).ToString();
+            int skinShipCount = PlayerPrefsManager.Instance.getPrefsInt(countKey);
 
-            if (m_GetSaveSetting <= 0)
+            if (skinShipCount <= 0)
             {
                 tallaDexSingleTone<Popup>.Instance.OpenPopUP("buySkinShip", null, buySkinShipCallBack, null);
                 return;
@@ -249,10 +249,10 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
             // One touch costs one count. The count is stored per man under SKINSHIP_COUNT_<menNo>,
             // so dates that share a man share one pool; for example, dates 1 and 3 both map to man
             // 2.
-            m_GetSaveSetting -= 1;
-            PlayerPrefsManager.Instance.setPrefsInt(m_strPrefsInt, m_GetSaveSetting);
+            skinShipCount -= 1;
+            PlayerPrefsManager.Instance.setPrefsInt(countKey, skinShipCount);
             gObjSkinShipCount.transform.FindChild("Skinship_count").FindChild("txt").GetComponent<UILabel>().text =
-               Strings.Instance.sbBuilder().AppendFormat(Localization.Get("H_COUNT"), m_GetSaveSetting).ToString();
+               Strings.Instance.sbBuilder().AppendFormat(Localization.Get("H_COUNT"), skinShipCount).ToString();
             // Touch button names follow "touch_N" with N from 1 to 5. N picks mSkinShipData[N-1];
             // a name without a number after the underscore throws here.
             int button_idx = int.Parse(gui.name.Split('_')[1]);
@@ -292,12 +292,11 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
     public void chargeSkinShipCount()
     {
         int m_menNo = findMenNo();
-        string m_strPrefsInt = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, m_menNo).ToString();
+        string countKey = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, m_menNo).ToString();
         // A refill sets the count to exactly 5, not 5 more. Any remaining count is replaced, and
         // the label is rewritten to show 5.
-        PlayerPrefsManager.Instance.setPrefsInt(m_strPrefsInt, 5);
+        PlayerPrefsManager.Instance.setPrefsInt(countKey, 5);
         string m_Name = string.Empty;
-        string m_Count;
         // m_Name is filled in but not used further below.
         switch (m_menNo)
         {
@@ -311,8 +310,7 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
                 m_Name = Localization.Get("UHA");
                 break;
         }
-        m_Count = Strings.Instance.sbBuilder().AppendFormat(Localization.Get("H_COUNT"), 5).ToString();
-        gObjSkinShipCount.transform.FindChild("Skinship_count").FindChild("txt").GetComponent<UILabel>().text = m_Count;
+        gObjSkinShipCount.transform.FindChild("Skinship_count").FindChild("txt").GetComponent<UILabel>().text = Strings.Instance.sbBuilder().AppendFormat(Localization.Get("H_COUNT"), 5).ToString();
     }
 
     /// <summary>
@@ -467,11 +465,11 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
         List<SkinShipData> m_TempList = mSkinShipData[selectNo - 1];
         // Random.Next's upper bound is exclusive, so the chosen group is 1, 2 or 3. Only lines
         // whose select_group matches are played in sequence.
-        int randSu = Main.random.Next(1,4);
+        int selectGroup = Main.random.Next(1,4);
         mSelectSkinShipDataList.Clear();
         for (int i = 0; i < m_TempList.Count; i++)
         {
-            if (m_TempList[i].select_group == randSu)
+            if (m_TempList[i].select_group == selectGroup)
             {
                 mSelectSkinShipDataList.Add(m_TempList[i]);
             }
@@ -517,7 +515,7 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
                 //기본스킬캇드
                 if (gObjSkillPanel.transform.FindChild(m_FileName) == null)
                 {
-                    GameObject m_eff = Instantiate(m_GetEffect) as GameObject;
+                    GameObject m_eff = Instantiate(m_GetEffect);
                     m_eff.name = m_FileName;
                     m_eff.transform.parent = gObjSkillPanel.transform;
                     m_eff.transform.localPosition = new Vector3(0, 0, 0);
@@ -532,7 +530,7 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
 
 
                 Main.mBtnClickOff = true;
-                GameObject m_eff = Instantiate(m_GetEffect) as GameObject;
+                GameObject m_eff = Instantiate(m_GetEffect);
                 m_eff.name = m_FileName;
                 m_eff.transform.parent = gObjSkillPanel.transform;
                 m_eff.transform.localPosition = new Vector3(0, 0, 0);
@@ -580,8 +578,8 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
         mFadeInOutClickFlag = false;
         mSkinShipTouchFlag = false;
 
-        string m_strPrefsInt = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, findMenNo()).ToString();
-        int count = PlayerPrefsManager.Instance.getPrefsInt(m_strPrefsInt);
+        string countKey = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.SKINSHIP_COUNT, findMenNo()).ToString();
+        int count = PlayerPrefsManager.Instance.getPrefsInt(countKey);
 
         if (count <= 0)
         {
@@ -680,14 +678,14 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
     public void storyEnd()
     {
         Main.Instance.playEffect("e_changelook");
-        int mStorysTypeNo = mDateNo;
-        int mMenNo = findMenNo();
+        int dateNo = mDateNo;
+        int menNo = findMenNo();
         // mDateNo is static and survives scene loads, so it is reset to -1 here; after this line
         // findMenNo returns -1 and OnEnable skips all table loading until a new date number is
         // set.
         mDateNo = -1;
         string m_SetMen = Strings.Instance.sbBuilder()
-                            .AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.DATE_MEN, mStorysTypeNo)
+                            .AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.DATE_MEN, dateNo)
                             .ToString();
 
         // Affection is granted only the first time a date is finished: DATE_MEN_<date> is set to
@@ -696,7 +694,7 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
         bool m_ChackMen = PlayerPrefsManager.Instance.getPrefsBoolean(m_SetMen);
         if (!m_ChackMen)
         {
-            string m_SaveCharm = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.CHARM_SCORE, mMenNo)
+            string m_SaveCharm = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.CHARM_SCORE, menNo)
                                 .ToString();
 
             
@@ -705,7 +703,7 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
             // Dates 0, 1 and 5 are the ones with touch interactions and give 50 points; every
             // other date gives 30. For example, a stored charm of 120 for man 2 becomes 170 after
             // date 1.
-            if (mStorysTypeNo == 0 || mStorysTypeNo == 1 || mStorysTypeNo == 5)
+            if (dateNo == 0 || dateNo == 1 || dateNo == 5)
             {
                 m_PlusCharm = 50;
             }
@@ -851,15 +849,15 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
     private IEnumerator CharacterMove(GameObject charObj, Vector3 moveVec)
     {
         Main.mBtnClickOff = true;
-        float fff = 0;
-        GameObject tempObj = charObj;
+        float lerpFactor = 0;
+        GameObject moveObj = charObj;
 
         if ("Taro".Equals(charObj.name))
         {
-            tempObj = charObj.transform.FindChild("Taro").gameObject;
+            moveObj = charObj.transform.FindChild("Taro").gameObject;
         }
 
-        Vector3 nowVec = tempObj.transform.localPosition;
+        Vector3 nowVec = moveObj.transform.localPosition;
 
         // The loop ends only once the position is at the target, and mBtnClickOff stays on until
         // then.
@@ -867,17 +865,17 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
         {
             // At 5 per second the lerp reaches the target in about 0.2 seconds; Lerp clamps the
             // factor at 1.
-            fff += Time.deltaTime * 5;
-            if (tempObj.transform.localPosition == moveVec)
+            lerpFactor += Time.deltaTime * 5;
+            if (moveObj.transform.localPosition == moveVec)
             {
-                if (tempObj.transform.localPosition.y >= moveVec.y)
+                if (moveObj.transform.localPosition.y >= moveVec.y)
                 {
-                    fff = 0;
+                    lerpFactor = 0;
                     Main.mBtnClickOff = false;
                     break;
                 }
             }
-            tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, fff);
+            moveObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, lerpFactor);
             yield return new WaitForEndOfFrame();
         }
     }
@@ -1040,96 +1038,94 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
 
     private void saebomLookChange(string faceName)
     {
-        int clothesNo = -1;
-        string necktleName = null;
         int hairNo = -1;
-        int eyesNo = -1;
-        string handbagName = null;
+        string clothesName = null;
+        int clothesNo = -1;
+        int accessoryNo = -1;
+        string accessoryName = null;
         // Three equipped item slots are read. Each value picks one category and its variant, and a
         // later slot overrides an earlier one in the same category. For example, items 5 and 8 in
-        // two slots give hairNo 3.
+        // two slots give clothesNo 3.
         for (int i = 0; i < 3; i++)
         {
-            string m_GetPrefsString = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.GIRL_ITEM_ON, i)
+            string itemKey = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.GIRL_ITEM_ON, i)
                                 .ToString();
-            int itemNo = PlayerPrefsManager.Instance.getPrefsInt(m_GetPrefsString);
+            int itemNo = PlayerPrefsManager.Instance.getPrefsInt(itemKey);
             switch (itemNo)
             {
                 case 1: case 4: case 7:
                     if (itemNo == 1)
                     {
-                        clothesNo = 0;
+                        hairNo = 0;
                     }
                     else if (itemNo == 4)
                     {
-                        clothesNo = 1;
+                        hairNo = 1;
                     }
                     else if (itemNo == 7)
                     {
-                        clothesNo = 2;
+                        hairNo = 2;
                     }
                     break;
                 case 2: case 5: case 8:
                     if (itemNo == 2)
                     {
-                        hairNo = 1;
+                        clothesNo = 1;
                     }
                     else if (itemNo == 5)
                     {
-                        hairNo = 2;
+                        clothesNo = 2;
                     }
                     else if (itemNo == 8)
                     {
-                        hairNo = 3;
+                        clothesNo = 3;
                     }
                     break;
                 case 3: case 6: case 9:
                     if (itemNo == 3)
                     {
-                        eyesNo = 0;
+                        accessoryNo = 0;
                     }
                     else if (itemNo == 6)
                     {
-                        eyesNo = 1;
+                        accessoryNo = 1;
                     }
                     else if (itemNo == 9)
                     {
-                        eyesNo = 2;
+                        accessoryNo = 2;
                     }
                     break;
                 case 21:
-                    clothesNo = 3;
+                    hairNo = 3;
                     break;
                 case 22:
-                    hairNo = 4;
+                    clothesNo = 4;
                     break;
                 case 23:
-                    eyesNo = 3;
+                    accessoryNo = 3;
                     break;
 
             }
         }
 
-        if (hairNo >= 0)
+        if (clothesNo >= 0)
         {
-            // hairNo starts at 1 for normal items, so GIRL_CLOTHES[0] is never chosen here. The
-            // hair and eye numbers index the neckline and handbag tables that are passed to
-            // characterSetting.
-            necktleName = ImgDatas.Instance.GIRL_CLOTHES[hairNo];
+            // clothesNo starts at 1 for normal items, so GIRL_CLOTHES[0] is never chosen here.
+            clothesName = ImgDatas.Instance.GIRL_CLOTHES[clothesNo];
         }
         else
         {
-            necktleName = null;
+            clothesName = null;
         }
-        if (eyesNo >= 0)
+        if (accessoryNo >= 0)
         {
-            handbagName = ImgDatas.Instance.GIRL_ACCESSORY[eyesNo];
+            accessoryName = ImgDatas.Instance.GIRL_ACCESSORY[accessoryNo];
         }
         else
         {
-            handbagName = null;
+            accessoryName = null;
         }
-        gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, clothesNo, necktleName, handbagName);
+        gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, hairNo, clothesName, accessoryName);
     }
 
 
@@ -1170,7 +1166,7 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
     //------------------------------------------------------------------------------------------------------------------
     private Vector3 setChrPos(DialogTable story_data)
     {
-        Vector3 retn = new Vector3(0, 0, 0);
+        Vector3 vecPos = new Vector3(0, 0, 0);
 
         if (!string.Empty.Equals(story_data.character))
         {
@@ -1183,15 +1179,15 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
             {
                 if (story_data.chrPos == 0)
                 {
-                    retn = mVecLeft;
+                    vecPos = mVecLeft;
                 }
                 else if (story_data.chrPos == 1)
                 {
-                    retn = mVecCenter;
+                    vecPos = mVecCenter;
                 }
                 else if (story_data.chrPos == 2)
                 {
-                    retn = mVecRight;
+                    vecPos = mVecRight;
                 }
             }
             else if (Localization.Get("NARI").Equals(story_data.character) ||
@@ -1199,34 +1195,34 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
             {
                 if (story_data.chrPos == 0)
                 {
-                    retn = mOtherGirlVecLeft;
+                    vecPos = mOtherGirlVecLeft;
                 }
                 else if (story_data.chrPos == 1)
                 {
-                    retn = mOtherGirlVecCenter;
+                    vecPos = mOtherGirlVecCenter;
                 }
                 else if (story_data.chrPos == 2)
                 {
-                    retn = mOtherGirlVecRight;
+                    vecPos = mOtherGirlVecRight;
                 }
             }
             else
             {
                 if (story_data.chrPos == 0)
                 {
-                    retn = mOtherVecLeft;
+                    vecPos = mOtherVecLeft;
                 }
                 else if (story_data.chrPos == 1)
                 {
-                    retn = mOtherVecCenter;
+                    vecPos = mOtherVecCenter;
                 }
                 else if (story_data.chrPos == 2)
                 {
-                    retn = mOtherVecRight;
+                    vecPos = mOtherVecRight;
                 }
             }
         }
-        return retn;
+        return vecPos;
     }
 
     public void illustOnByObjectOnOff()
@@ -1251,12 +1247,12 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
             gObjButtomBtnSave.SetActive(true);
             gObjButtomBtnTwitter.SetActive(true);
             //트위터 공유 체크
-            string m_DateIllust = Strings.Instance.sbBuilder()
+            string twitterPostKey = Strings.Instance.sbBuilder()
                                    .AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.DATE_TWITTER_POST, mDateNo)
                                    .ToString();
             // If the share reward was already taken for this date, the share button is hidden and
             // Save takes its place.
-            if (PlayerPrefsManager.Instance.getPrefsBoolean(m_DateIllust))
+            if (PlayerPrefsManager.Instance.getPrefsBoolean(twitterPostKey))
             {
                 SetButtons();
             }
@@ -1316,17 +1312,17 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
         }
     }
 
-    private string GetTwitterMent(int _num)
+    private string GetTwitterMent(int dateNo)
     {
-        if (_num.Equals(0) || _num.Equals(4))
+        if (dateNo.Equals(0) || dateNo.Equals(4))
         {
             return Strings.Instance.sbBuilder().AppendFormat(Localization.Get("HATAERIM_DATE_TWITTER_MENT"), Localization.Get("DOWNLOAD-URL")).ToString();
         }
-        else if (_num.Equals(2) || _num.Equals(5))
+        else if (dateNo.Equals(2) || dateNo.Equals(5))
         {
             return Strings.Instance.sbBuilder().AppendFormat(Localization.Get("SEOYEONGJO_DATE_TWITTER_MENT"), Localization.Get("DOWNLOAD-URL")).ToString();
         }
-        else if (_num.Equals(1) || _num.Equals(3))
+        else if (dateNo.Equals(1) || dateNo.Equals(3))
         {
             return Strings.Instance.sbBuilder().AppendFormat(Localization.Get("LEEUHA_DATE_TWITTER_MENT"), Localization.Get("DOWNLOAD-URL")).ToString();
         }
@@ -1375,9 +1371,9 @@ public class DateStory_Event : EventManagerSingleTone<DateStory_Event>
     {
         // The date number is read here, not cleared, because storyEnd resets mDateNo to -1; a post
         // that succeeds after the story has ended would be keyed under date -1.
-        int m_StorysTypeNo = mDateNo;
+        int dateNo = mDateNo;
         string m_PlayerPrefsDate = Strings.Instance.sbBuilder()
-                                   .AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.DATE_TWITTER_POST, m_StorysTypeNo)
+                                   .AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.DATE_TWITTER_POST, dateNo)
                                    .ToString();
         if (!PlayerPrefsManager.Instance.getPrefsBoolean(m_PlayerPrefsDate))
         {

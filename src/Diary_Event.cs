@@ -84,9 +84,9 @@ public class Diary_Event : EventManager
 		}
 		else if("save".Equals(gui.name))
 		{
-			Texture2D t = gObjIllust.transform.FindChild("illust").GetComponent<UI2DSprite>().sprite2D.texture;
+			Texture2D illustTexture = gObjIllust.transform.FindChild("illust").GetComponent<UI2DSprite>().sprite2D.texture;
 			
-			ScreenshotManager.SaveImage(t, t.name, "png");
+			ScreenshotManager.SaveImage(illustTexture, illustTexture.name, "png");
 		}
 	}
 	

@@ -114,9 +114,9 @@ public class MagicBox_Event : EventManagerSingleTone<MagicBox_Event>
 		}
 	}
 
-	private void openTab(bool flag)
+	private void openTab(bool firstTab)
 	{
-		if(flag)
+		if(firstTab)
 		{
 			tabs[0].Set(true);
 			tabs[1].Set(false);
@@ -275,12 +275,12 @@ public class MagicBox_Event : EventManagerSingleTone<MagicBox_Event>
 	}
 	
 	//카드 착용상태 출력
-	private void setCardUI(GameObject obj, bool flag)
+	private void setCardUI(GameObject uiCard, bool owned)
 	{
-		obj.transform.parent.GetComponent<BoxCollider2D>().enabled = flag;
-		obj.transform.FindChild("bg").gameObject.SetActive(flag);
-		obj.transform.FindChild("icon").gameObject.SetActive(flag);
-		obj.transform.FindChild("name").gameObject.SetActive(flag);
+		uiCard.transform.parent.GetComponent<BoxCollider2D>().enabled = owned;
+		uiCard.transform.FindChild("bg").gameObject.SetActive(owned);
+		uiCard.transform.FindChild("icon").gameObject.SetActive(owned);
+		uiCard.transform.FindChild("name").gameObject.SetActive(owned);
 	}
 	
 	//카드 보유 수증을 체크한다.
@@ -336,8 +336,8 @@ public class MagicBox_Event : EventManagerSingleTone<MagicBox_Event>
 		}
 		
 		//카드 카운트
-		string cardNoString = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.MAGIC_CARD, mSelectCardNo).ToString();
-		MonoSingleton<PlayerPrefsManager>.Instance.setPrefsInt(cardNoString, cardCount);
+		string cardKey = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.MAGIC_CARD, mSelectCardNo).ToString();
+		MonoSingleton<PlayerPrefsManager>.Instance.setPrefsInt(cardKey, cardCount);
 		// Using the last card plays its "Die" animation, and CardAni.endDie opens the upgrade
 		// popup afterwards; otherwise the popup opens straight away.
 		if(cardCount <= 0)
@@ -359,8 +359,7 @@ public class MagicBox_Event : EventManagerSingleTone<MagicBox_Event>
 	private void noCardCallBack(bool bOK, object caller)
 	{
 		// The popup caller carries a bool: true opens the first tab, false opens the second.
-		bool openTabBool = (bool)caller;
-		openTab(openTabBool);
+		openTab((bool)caller);
 	}
 	
 	//강화정보 이미지 세팅
@@ -416,7 +415,7 @@ public class MagicBox_Event : EventManagerSingleTone<MagicBox_Event>
 			// A second tap during the fade started its own wait; only the last card stays.
 			removeCardChild();
 			
-			GameObject cardObj = Instantiate(cards[cardNo-1]) as GameObject;
+			GameObject cardObj = Instantiate(cards[cardNo-1]);
 			cardObj.transform.parent = changeInfo.transform.FindChild("card").transform;
 			cardObj.transform.localPosition = new Vector3(0,0,0);
 			cardObj.transform.localScale = new Vector3(1,1,1);

@@ -417,10 +417,10 @@ public class MagicTest_Event : EventManager
         else
         {
             // 끌리아 나오는 곳
-            GameObject tmpObject = gObjMens[mMenNo];
+            GameObject menObject = gObjMens[mMenNo];
 
-            tmpObject.transform.localPosition = mVecRight;
-            tmpObject.SetActive(true);
+            menObject.transform.localPosition = mVecRight;
+            menObject.SetActive(true);
 
             string menName = string.Empty;
 
@@ -574,21 +574,21 @@ public class MagicTest_Event : EventManager
 			{
 				if (gObjSkillPanel.transform.FindChild(skillName) == null)
 				{
-                    GameObject instantiate = (GameObject)Instantiate(skillPrefab);
-					instantiate.name = skillName;
-					instantiate.transform.parent = gObjSkillPanel.transform;
-					instantiate.transform.localPosition = new Vector3(0.0f, 0.0f, 0);
-					instantiate.transform.localScale = new Vector3(1f, 1f, 1f);
+                    GameObject skillObj = Instantiate(skillPrefab);
+					skillObj.name = skillName;
+					skillObj.transform.parent = gObjSkillPanel.transform;
+					skillObj.transform.localPosition = new Vector3(0.0f, 0.0f, 0);
+					skillObj.transform.localScale = new Vector3(1f, 1f, 1f);
 				}
 			}
 			else
 			{
 				Main.mBtnClickOff = true;
-				GameObject instantiate = (GameObject)Instantiate(skillPrefab);
-				instantiate.name = skillName;
-				instantiate.transform.parent = gObjSkillPanel.transform;
-				instantiate.transform.localPosition = new Vector3(0.0f, 0.0f, 0);
-				instantiate.transform.localScale = new Vector3(1f, 1f, 1f);
+				GameObject skillObj = Instantiate(skillPrefab);
+				skillObj.name = skillName;
+				skillObj.transform.parent = gObjSkillPanel.transform;
+				skillObj.transform.localPosition = new Vector3(0.0f, 0.0f, 0);
+				skillObj.transform.localScale = new Vector3(1f, 1f, 1f);
 
                 string skillAniName = string.Empty;
 
@@ -602,7 +602,7 @@ public class MagicTest_Event : EventManager
                     skillAniName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("Skill{0}", story_data.skill_no).ToString();
                 }
 
-                instantiate.GetComponent<Animation>().Play(skillAniName);
+                skillObj.GetComponent<Animation>().Play(skillAniName);
 			}
 		}
     }
@@ -638,7 +638,7 @@ public class MagicTest_Event : EventManager
 		// mFadeInOut.
 		if (story_data.ani >= 0)
 		{
-			GameObject tempObj = findCharacter(story_data);
+			GameObject charObj = findCharacter(story_data);
 
 			switch (story_data.ani)
 			{
@@ -652,13 +652,13 @@ public class MagicTest_Event : EventManager
                 case 3:
                     break;
 				case 4:
-					if (tempObj != null)
+					if (charObj != null)
 					{
-						yield return StartCoroutine(fadeIn(tempObj));
+						yield return StartCoroutine(fadeIn(charObj));
 					}
 					break;
 				case 5:
-					if (tempObj != null)
+					if (charObj != null)
 					{
 						// A named speaker slides to the left slot; any other speaker slides to the
 						// origin.
@@ -676,11 +676,11 @@ public class MagicTest_Event : EventManager
 								newVec = mVecLeft;                            
 							}
 						}
-						yield return StartCoroutine(CharacterMove(tempObj, newVec));
+						yield return StartCoroutine(CharacterMove(charObj, newVec));
 					}
 					break;
 				case 6:
-					if (tempObj != null)
+					if (charObj != null)
 					{
 						Vector3 newVec = new Vector3(0.0f, 0.0f, 0.0f);
 
@@ -693,7 +693,7 @@ public class MagicTest_Event : EventManager
 								newVec = mVecRight;                            
 							}
 						}
-						yield return StartCoroutine(CharacterMove(tempObj, newVec));
+						yield return StartCoroutine(CharacterMove(charObj, newVec));
 					}
 					break;
 			}
@@ -706,34 +706,34 @@ public class MagicTest_Event : EventManager
     private IEnumerator CharacterMove(GameObject charObj, Vector3 moveVec)
 	{
 		Main.mBtnClickOff = true;
-		float fff = 0;
+		float lerpFactor = 0;
 
-        GameObject tempObj = charObj;
+        GameObject moveObj = charObj;
 
         if ("Taro".Equals(charObj.name))
         {
-            tempObj = charObj.transform.FindChild("Taro").gameObject;
+            moveObj = charObj.transform.FindChild("Taro").gameObject;
         }
 
-        Vector3 nowVec = tempObj.transform.localPosition;
+        Vector3 nowVec = moveObj.transform.localPosition;
 
 		while (true)
 		{
 			// A speed of 5 reaches the target after about 0.2 s of frames; past that the Lerp
 			// value goes above 1 and is clamped at the target.
-			fff += Time.deltaTime * 5;
-            Vector3 cVec = tempObj.transform.localPosition;
+			lerpFactor += Time.deltaTime * 5;
+            Vector3 cVec = moveObj.transform.localPosition;
             if (cVec == moveVec)
             {
-                if (tempObj.transform.localPosition.y >= moveVec.y)
+                if (moveObj.transform.localPosition.y >= moveVec.y)
                 {
-                    fff = 0.0f;
+                    lerpFactor = 0.0f;
                     Main.mBtnClickOff = false;
 
                     yield break;
                 }
             }
-            tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, fff);
+            moveObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, lerpFactor);
             yield return new WaitForEndOfFrame();
         }
 	}
@@ -743,9 +743,9 @@ public class MagicTest_Event : EventManager
         // 시작하면 캐릭터 다 꺼져있음 설정
         defaultCharacterOff();
 
-        GameObject tempObj = findCharacter(story_data);
+        GameObject charObj = findCharacter(story_data);
 
-        if (tempObj != null)
+        if (charObj != null)
         {
             // Moves 5 and 6 are positioned by setEffect, so their position is not overwritten
             // here.
@@ -754,20 +754,20 @@ public class MagicTest_Event : EventManager
                 // 위치변경 필요한 캐릭터인지 확인후 위치 설정
                 Vector3 newVec = setChrPos(story_data);
 
-                if ("Taro".Equals(tempObj.name))
+                if ("Taro".Equals(charObj.name))
                 {
-                    tempObj.transform.FindChild("Taro").localPosition = newVec;
+                    charObj.transform.FindChild("Taro").localPosition = newVec;
                 }
                 else
                 {
-                    tempObj.transform.localPosition = newVec;
+                    charObj.transform.localPosition = newVec;
                 }
             }
         }
 
         string tempFaceName = story_data.face_0;
 
-        if (tempObj != null)
+        if (charObj != null)
         {
             if (string.Empty.Equals(story_data.character) == false)
             {
@@ -784,14 +784,14 @@ public class MagicTest_Event : EventManager
 
                     if (animaIndex == 1)
                     {
-                        tempObj.transform.FindChild("face").gameObject.SetActive(false);
-                        tempObj.transform.FindChild("face_ani").gameObject.SetActive(true);
+                        charObj.transform.FindChild("face").gameObject.SetActive(false);
+                        charObj.transform.FindChild("face_ani").gameObject.SetActive(true);
                     }
                     else
                     {
-                        tempObj.transform.FindChild("face").gameObject.SetActive(true);
-                        tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-                        tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = tempFaceName;
+                        charObj.transform.FindChild("face").gameObject.SetActive(true);
+                        charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+                        charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = tempFaceName;
                     }
                 }
                 else if (Localization.Get("JAEMIN").Equals(story_data.character) ||
@@ -799,9 +799,9 @@ public class MagicTest_Event : EventManager
                 {
                     if (Localization.Get("JAEMIN").Equals(story_data.character))
                     {
-                        tempObj.transform.FindChild("face").gameObject.SetActive(true);
-                        tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-                        tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = tempFaceName;
+                        charObj.transform.FindChild("face").gameObject.SetActive(true);
+                        charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+                        charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = tempFaceName;
                     }
                     else if (Localization.Get("JAEHA").Equals(story_data.character))
                     {
@@ -810,14 +810,14 @@ public class MagicTest_Event : EventManager
 
                         if (animaIndex == 1)
                         {
-                            tempObj.transform.FindChild("face").gameObject.SetActive(false);
-                            tempObj.transform.FindChild("face_ani").gameObject.SetActive(true);
+                            charObj.transform.FindChild("face").gameObject.SetActive(false);
+                            charObj.transform.FindChild("face_ani").gameObject.SetActive(true);
                         }
                         else
                         {
-                            tempObj.transform.FindChild("face").gameObject.SetActive(true);
-                            tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-                            tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = tempFaceName;
+                            charObj.transform.FindChild("face").gameObject.SetActive(true);
+                            charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+                            charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = tempFaceName;
                         }
                     }
                 }
@@ -827,23 +827,23 @@ public class MagicTest_Event : EventManager
                 }
                 else
                 {
-                    tempObj.GetComponent<UISprite>().spriteName = tempFaceName;
+                    charObj.GetComponent<UISprite>().spriteName = tempFaceName;
                 }
             }
 
-            tempObj.SetActive(true);
+            charObj.SetActive(true);
         }
     }
 
     private GameObject findCharacter(DialogTable story_data)
     {
-        GameObject tempObj = null;
+        GameObject charObj = null;
 
         if (string.Empty.Equals(story_data.character) == false)
         {
             if (Localization.Get("SAEBOM").Equals(story_data.character))
             {
-                tempObj = gObjSaebom;
+                charObj = gObjSaebom;
             }
             else if (Localization.Get("TEARIM").Equals(story_data.character) ||
                             Localization.Get("YEONGJO").Equals(story_data.character) ||
@@ -851,27 +851,27 @@ public class MagicTest_Event : EventManager
                             Localization.Get("JAEMIN").Equals(story_data.character) ||
                             Localization.Get("JAEHA").Equals(story_data.character))
             {
-                tempObj = findMenObject(story_data.character);
+                charObj = findMenObject(story_data.character);
             }
             else if (Localization.Get("TARO").Equals(story_data.character))
             {
-                tempObj = gObjTaro;
+                charObj = gObjTaro;
             }
         }
 
-        return tempObj;
+        return charObj;
     }
 
     // 보감 치장
     private void saebomLookChange(string faceName)
     {
-        int headAccessoryType = -1;
+        int hairNo = -1;
 
         string clothName = null;
         string accessoryName = null;
 
-        int tmpClothNo = -1;
-        int neckAccessoryType = -1;
+        int clothesNo = -1;
+        int accessoryNo = -1;
 
         for (int i = 0; i < 3; i++)
         {
@@ -885,19 +885,19 @@ public class MagicTest_Event : EventManager
                 case 1:
                 case 4:
                 case 7:
-                    // Each of the three saved slots may set the head, clothes or neck part; a
+                    // Each of the three saved slots may set the hair, clothes or accessory; a
                     // later slot with the same part overwrites an earlier one.
                     if (itemType == 1)
                     {
-                        headAccessoryType = 0;
+                        hairNo = 0;
                     }
                     else if (itemType == 4)
                     {
-                        headAccessoryType = 1;
+                        hairNo = 1;
                     }
                     else if (itemType == 7)
                     {
-                        headAccessoryType = 2;
+                        hairNo = 2;
                     }
 
                     break;
@@ -907,15 +907,15 @@ public class MagicTest_Event : EventManager
                 case 8:
                     if (itemType == 2)
                     {
-                        tmpClothNo = 1;
+                        clothesNo = 1;
                     }
                     else if (itemType == 5)
                     {
-                        tmpClothNo = 2;
+                        clothesNo = 2;
                     }
                     else if (itemType == 8)
                     {
-                        tmpClothNo = 3;
+                        clothesNo = 3;
                     }
 
                     break;
@@ -925,15 +925,15 @@ public class MagicTest_Event : EventManager
                 case 9:
                     if (itemType == 3)
                     {
-                        neckAccessoryType = 0;
+                        accessoryNo = 0;
                     }
                     else if (itemType == 6)
                     {
-                        neckAccessoryType = 1;
+                        accessoryNo = 1;
                     }
                     else if (itemType == 9)
                     {
-                        neckAccessoryType = 2;
+                        accessoryNo = 2;
                     }
 
                     break;
@@ -943,40 +943,40 @@ public class MagicTest_Event : EventManager
                 case 23:
                     if (itemType.Equals(21))
                     {
-                        headAccessoryType = 3;
+                        hairNo = 3;
                     }
                     else if (itemType.Equals(22))
                     {
-                        tmpClothNo = 4;
+                        clothesNo = 4;
                     }
                     else if (itemType.Equals(23))
                     {
-                        neckAccessoryType = 3;
+                        accessoryNo = 3;
                     }
 
                     break;
             }
         }
 
-        if (tmpClothNo >= 0)
+        if (clothesNo >= 0)
         {
-            clothName = MonoSingleton<ImgDatas>.Instance.GIRL_CLOTHES[tmpClothNo];
+            clothName = MonoSingleton<ImgDatas>.Instance.GIRL_CLOTHES[clothesNo];
         }
         else
         {
             clothName = null;
         }
 
-        if (neckAccessoryType >= 0)
+        if (accessoryNo >= 0)
         {
-            accessoryName = MonoSingleton<ImgDatas>.Instance.GIRL_ACCESSORY[neckAccessoryType];
+            accessoryName = MonoSingleton<ImgDatas>.Instance.GIRL_ACCESSORY[accessoryNo];
         }
         else
         {
             accessoryName = null;
         }
 
-        gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, headAccessoryType, clothName, accessoryName);
+        gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, hairNo, clothName, accessoryName);
     }
 
     public void saebomMagicLookChange()
@@ -1080,7 +1080,7 @@ public class MagicTest_Event : EventManager
     public void storyEnd()
     {
         // The first call decides the result; the second call, made after the result dialog has
-        // finished, saves progress and pays out.
+        // finished, saves lerpFactor and pays out.
         if (mMagicTestSuccessFailFlag == false)
         {
             mStartFlag = false;

@@ -29,9 +29,9 @@ public class UpgradeMagicItem : MonoBehaviour
 		int starNo = 0;
 		// The item sprite uses the type and the old level + 1 after "0"; the card sprite uses the
 		// card number after "0".
-		string clothSpriteName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("indicator_magic_{0}_0{1}", upgradeType, (itemLevel+1)).ToString();
+		string itemSpriteName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("indicator_magic_{0}_0{1}", upgradeType, (itemLevel+1)).ToString();
 		string cardSpriteName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("indicator_magic_3_0{0}", cardNo).ToString();
-		gObjItemWhite.GetComponent<UISprite>().spriteName = clothSpriteName;
+		gObjItemWhite.GetComponent<UISprite>().spriteName = itemSpriteName;
 		gObjCard.GetComponent<UISprite>().spriteName = cardSpriteName;
 		if(upgradeType == 1)
 		{

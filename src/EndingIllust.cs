@@ -5,15 +5,15 @@ public class EndingIllust : MonoBehaviour
 	public	Ending_Event	mEndingEvent;
 	
 	/// <summary>
-	/// Flag 1 forwards the open event and flag 2 the close event; any other value does nothing.
+	/// 1 forwards the open event and 2 the close event; any other value does nothing.
 	/// </summary>
-	public void objectOnOff(int flag)
+	public void objectOnOff(int onOff)
 	{
-		if(flag == 1)
+		if(onOff == 1)
 		{
 			mEndingEvent.illustOnByObjectOnOff();
 		}
-		else if(flag == 2)
+		else if(onOff == 2)
 		{
 			mEndingEvent.illustOffByObjectOnOff();
 		}

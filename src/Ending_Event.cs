@@ -160,8 +160,8 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 				CancelInvoke("magicBoxSelectSound");
 				tallaDexSingleTone<Popup>.Instance.OpenPopUP("magicBox", null);
 			} else {
-				string str = Localization.Get("TARO_WARNING_LINES");
-				tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", str);
+				string popupStr = Localization.Get("TARO_WARNING_LINES");
+				tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", popupStr);
 			}
 		} else if ("backStory".Equals(gui.name)) {
 			// In the hidden story this button only goes back and does not run storyEnd, so
@@ -172,13 +172,13 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 				storyEnd();
 			}
 		} else if ("save".Equals(gui.name)) {
-			Texture2D tmpSpr = gObjIllust.transform.FindChild("illust").GetComponent<UI2DSprite>().sprite2D.texture;
+			Texture2D illustTexture = gObjIllust.transform.FindChild("illust").GetComponent<UI2DSprite>().sprite2D.texture;
 			
-			ScreenshotManager.SaveImage(tmpSpr, tmpSpr.name, "png");
+			ScreenshotManager.SaveImage(illustTexture, illustTexture.name, "png");
 			
 		} else if ("twitter".Equals(gui.name)) {
-			Texture2D tmpSpr = gObjIllust.transform.FindChild("illust").GetComponent<UI2DSprite>().sprite2D.texture;
-			TwitterManager.Instance.OnTwitterScreenShotPosting(GetTwitterMent(mEndingMenNo), tmpSpr);
+			Texture2D illustTexture = gObjIllust.transform.FindChild("illust").GetComponent<UI2DSprite>().sprite2D.texture;
+			TwitterManager.Instance.OnTwitterScreenShotPosting(GetTwitterMent(mEndingMenNo), illustTexture);
 		} else if ("illust".Equals(gui.name)) {
 			gObjIllust.GetComponent<Animation>().Play("IllustClose");
 		}
@@ -349,14 +349,14 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 			gObjBtnNext.SetActive(false);
 			gObjMagicBox.transform.FindChild("right").gameObject.SetActive(true);
 			
-			string str = string.Empty;
+			string alertText = string.Empty;
 			if(mStory_data.tag_type == 2) {
-				str = Localization.Get("MAGIC_DRESS_PLEASE");
+				alertText = Localization.Get("MAGIC_DRESS_PLEASE");
 			} else if(mStory_data.tag_type == 3) { 
-				str = Localization.Get("MAGIC_STICK_PLEASE");
+				alertText = Localization.Get("MAGIC_STICK_PLEASE");
 			}
 			
-			gObjAlert.transform.FindChild("txt").GetComponent<UILabel>().text = str;
+			gObjAlert.transform.FindChild("txt").GetComponent<UILabel>().text = alertText;
 			gObjAlert.SetActive(true);
 			StartCoroutine(fadeIn(gObjAlert));
 			
@@ -411,19 +411,19 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 			// every row and block clicks while their animation plays.
 			if(story_data.skill_no == 0) {
 				if(gObjSkillPanel.transform.FindChild(skill_name) == null) {
-					GameObject tmpSkillObj = Instantiate(ResSkill) as GameObject;
-					tmpSkillObj.name = skill_name;
-					tmpSkillObj.transform.parent = gObjSkillPanel.transform;
-					tmpSkillObj.transform.localPosition = new Vector3(0f, 0f, 0f);
-					tmpSkillObj.transform.localScale = new Vector3(1f, 1f, 1f);
+					GameObject skillObj = Instantiate(ResSkill);
+					skillObj.name = skill_name;
+					skillObj.transform.parent = gObjSkillPanel.transform;
+					skillObj.transform.localPosition = new Vector3(0f, 0f, 0f);
+					skillObj.transform.localScale = new Vector3(1f, 1f, 1f);
 				}
 			} else {
 				Main.mBtnClickOff = true;
-				GameObject tmpSkillObj = Instantiate(ResSkill) as GameObject;
-				tmpSkillObj.name = skill_name;
-				tmpSkillObj.transform.parent = gObjSkillPanel.transform;
-				tmpSkillObj.transform.localPosition = new Vector3(0f, 0f, 0f);
-				tmpSkillObj.transform.localScale = new Vector3(1f, 1f, 1f);
+				GameObject skillObj = Instantiate(ResSkill);
+				skillObj.name = skill_name;
+				skillObj.transform.parent = gObjSkillPanel.transform;
+				skillObj.transform.localPosition = new Vector3(0f, 0f, 0f);
+				skillObj.transform.localScale = new Vector3(1f, 1f, 1f);
 				
 				string anievent_name = string.Empty;
 				// AB_CAPY plays the "_1" animation variant of the skill clip.
@@ -432,7 +432,7 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 				} else {
 					anievent_name = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("Skill{0}", story_data.skill_no).ToString();
 				}
-				tmpSkillObj.GetComponent<Animation>().Play(anievent_name);
+				skillObj.GetComponent<Animation>().Play(anievent_name);
 			}
 		}
 	}
@@ -508,7 +508,7 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 		gObjFocusLine.SetActive(false);
 		
 		if(story_data.ani >= 0) {
-			GameObject tempObj = findCharacter(story_data);
+			GameObject charObj = findCharacter(story_data);
 			switch(story_data.ani) {
 			case 0 :
 				break;
@@ -521,12 +521,12 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 				gObjFocusLine.SetActive(true);
 				break;
 			case 4 :
-				if(tempObj != null) {
-					yield return StartCoroutine(fadeIn(tempObj));
+				if(charObj != null) {
+					yield return StartCoroutine(fadeIn(charObj));
 				}
 				break;
 			case 5 :
-				if(tempObj != null) {
+				if(charObj != null) {
 					Vector3 newVec = new Vector3(0.0f, 0.0f, 0.0f);
 					if(!string.Empty.Equals(story_data.character)){
 						if(Localization.Get("SAEBOM").Equals(story_data.character)
@@ -545,11 +545,11 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 						}
 					}
 					
-					yield return StartCoroutine(CharacterMove(tempObj, newVec));
+					yield return StartCoroutine(CharacterMove(charObj, newVec));
 				}
 				break;
 			case 6 :
-				if(tempObj != null) {
+				if(charObj != null) {
 					Vector3 newVec = new Vector3(0.0f, 0.0f, 0.0f);
 					if(!string.Empty.Equals(story_data.character)){
 						if(Localization.Get("SAEBOM").Equals(story_data.character)
@@ -568,7 +568,7 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 						}
 					}
 					
-					yield return StartCoroutine(CharacterMove(tempObj, newVec));
+					yield return StartCoroutine(CharacterMove(charObj, newVec));
 				}
 				break;
 			case 7 :
@@ -584,13 +584,13 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 		
 		float t = 0f;
 		
-		GameObject tempObj = charObj;
+		GameObject moveObj = charObj;
 		// Taro's movable sprite is the child named "Taro", matching how setCharacter positions it.
 		if("Taro".Equals(charObj.name)) {
-			tempObj = charObj.transform.FindChild("Taro").gameObject;
+			moveObj = charObj.transform.FindChild("Taro").gameObject;
 		}
 		
-		Vector3 nowVec = tempObj.transform.localPosition;
+		Vector3 nowVec = moveObj.transform.localPosition;
 		
 		// t grows by 5 per second, and Vector3.Lerp clamps it at 1, so the slide reaches the
 		// target in about 0.2 seconds. The loop ends only once the position is at the target,
@@ -598,8 +598,8 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 		while (true) {
 			t += Time.deltaTime * 5f;
 
-			if(tempObj.transform.localPosition == moveVec) {
-				if(tempObj.transform.localPosition.y >= moveVec.y) {
+			if(moveObj.transform.localPosition == moveVec) {
+				if(moveObj.transform.localPosition.y >= moveVec.y) {
 					t = 0f;
 					
 					Main.mBtnClickOff = false;
@@ -608,7 +608,7 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 				}
 			}
 			
-			tempObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, t);
+			moveObj.transform.localPosition = Vector3.Lerp(nowVec, moveVec, t);
 			yield return new WaitForEndOfFrame ();
 		}
 	}
@@ -626,25 +626,25 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 	public void setCharacter(DialogTable story_data) {
 		defaultCharacterOff();
 		
-		GameObject tempObj = findCharacter(story_data);
+		GameObject charObj = findCharacter(story_data);
 		
 		/** 캐릭터 위치값 설정 **/
-		if(tempObj != null) {
+		if(charObj != null) {
 			// Rows with ani 5 or 6 keep the previous position, so CharacterMove in setEffect
 			// slides the character from where it already stands.
 			if(story_data.ani == 5 || story_data.ani == 6) {
 			} else {
 				Vector3 newVec = setChrPos(story_data);
-				if("Taro".Equals(tempObj.name)) {
-					tempObj.transform.FindChild("Taro").localPosition = newVec;
+				if("Taro".Equals(charObj.name)) {
+					charObj.transform.FindChild("Taro").localPosition = newVec;
 				} else {
-					tempObj.transform.localPosition = newVec;
+					charObj.transform.localPosition = newVec;
 				}
 			}
 		}
 		
 		string spriteName = story_data.face_0;
-		if(tempObj != null) {
+		if(charObj != null) {
 			/** 캐릭터 처리 **/
 			if(!string.Empty.Equals(story_data.character)){
 				if(Localization.Get("SAEBOM").Equals(story_data.character)) {
@@ -656,44 +656,44 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 					// 눈 깜빡이는 동작
 					int eyeResourceSearchNumber = int.Parse(spriteName.Split('_')[1]);
 					if(eyeResourceSearchNumber == 1) {
-						tempObj.transform.FindChild("face").gameObject.SetActive(false);
-						tempObj.transform.FindChild("face_ani").gameObject.SetActive(true);
+						charObj.transform.FindChild("face").gameObject.SetActive(false);
+						charObj.transform.FindChild("face_ani").gameObject.SetActive(true);
 					} else {
-						tempObj.transform.FindChild("face").gameObject.SetActive(true);
-						tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-						tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
+						charObj.transform.FindChild("face").gameObject.SetActive(true);
+						charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+						charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
 					}
 					
 				} else if(Localization.Get("JAEMIN").Equals(story_data.character)
 				          || Localization.Get("JAEHA").Equals(story_data.character)) {
 					if(Localization.Get("JAEMIN").Equals(story_data.character)){
-						tempObj.transform.FindChild("face").gameObject.SetActive(true);
-						tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-						tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
+						charObj.transform.FindChild("face").gameObject.SetActive(true);
+						charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+						charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
 						
-						tempObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = "b4_body";
+						charObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = "b4_body";
 						
 					} else if(Localization.Get("JAEHA").Equals(story_data.character)){
 						int eyeResourceSearchNumber = int.Parse(spriteName.Split('_')[1]);
 						if(eyeResourceSearchNumber == 1) {
-							tempObj.transform.FindChild("face").gameObject.SetActive(false);
-							tempObj.transform.FindChild("face_ani").gameObject.SetActive(true);
+							charObj.transform.FindChild("face").gameObject.SetActive(false);
+							charObj.transform.FindChild("face_ani").gameObject.SetActive(true);
 						} else {
-							tempObj.transform.FindChild("face").gameObject.SetActive(true);
-							tempObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-							tempObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
+							charObj.transform.FindChild("face").gameObject.SetActive(true);
+							charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
+							charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
 						}
-						tempObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = "b5_body";
+						charObj.transform.FindChild("body").GetComponent<UISprite>().spriteName = "b5_body";
 					}
 					
 				} else if(Localization.Get("TARO").Equals(story_data.character)) {
 					taroLookChange(spriteName);
 				} else {
-					tempObj.GetComponent<UISprite>().spriteName = spriteName;
+					charObj.GetComponent<UISprite>().spriteName = spriteName;
 				}
 			}
 			
-			tempObj.SetActive(true);
+			charObj.SetActive(true);
 		}
 	}
 	
@@ -721,16 +721,16 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 	
 	/** 새봄이 스프라이트 변경 메서드 **/
 	private void saebomLookChange(string faceName) {
-		int itemHat = -1;
+		int hairNo = -1;
 		
 		string itemClothes = null;
 		string itemAccessory = null;
 		
-		int checkClothes = -1;
-		int checkAccessory = -1;
+		int clothesNo = -1;
+		int accessoryNo = -1;
 		
-		// Each of the three girl item slots stores a look number. 1, 4 and 7 are hats 0 to 2. 2, 5
-		// and 8 are clothes 1 to 3. 3, 6 and 9 are accessories 0 to 2. 21, 22 and 23 are hat 3,
+		// Each of the three girl item slots stores a look number. 1, 4 and 7 are hair 0 to 2. 2, 5
+		// and 8 are clothes 1 to 3. 3, 6 and 9 are accessories 0 to 2. 21, 22 and 23 are hair 3,
 		// clothes 4 and accessory 3. A later slot overwrites an earlier one of the same kind.
 		for(int i=0;i<3;i++) {
 			
@@ -742,44 +742,44 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 			case 4:
 			case 7:
 				if(tmpLookNum == 1) {
-					itemHat = 0;
+					hairNo = 0;
 				} else if(tmpLookNum == 4) {
-					itemHat = 1;
+					hairNo = 1;
 				} else if(tmpLookNum == 7) {
-					itemHat = 2;
+					hairNo = 2;
 				}
 				break;
 			case 2:
 			case 5:
 			case 8:
 				if(tmpLookNum == 2) {
-					checkClothes = 1;
+					clothesNo = 1;
 				} else if(tmpLookNum == 5) {
-					checkClothes = 2;
+					clothesNo = 2;
 				} else if(tmpLookNum == 8) {
-					checkClothes = 3;
+					clothesNo = 3;
 				}
 				break;
 			case 3:
 			case 6:
 			case 9:
 				if(tmpLookNum == 3) {
-					checkAccessory = 0;
+					accessoryNo = 0;
 				} else if(tmpLookNum == 6) {
-					checkAccessory = 1;
+					accessoryNo = 1;
 				} else if(tmpLookNum == 9) {
-					checkAccessory = 2;
+					accessoryNo = 2;
 				}
 				break;
 			case 21:
 			case 22:
 			case 23:
 				if(tmpLookNum.Equals(21)) {
-					itemHat = 3;
+					hairNo = 3;
 				} else if(tmpLookNum.Equals(22)) {
-					checkClothes = 4;
+					clothesNo = 4;
 				} else if(tmpLookNum.Equals(23)) {
-					checkAccessory = 3;
+					accessoryNo = 3;
 				}
 				break;
 			default :
@@ -788,19 +788,19 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 		}
 		
 		// A negative index means nothing is worn, and null is passed to Saebom.
-		if(checkClothes >= 0) {
-			itemClothes = MonoSingleton<ImgDatas>.Instance.GIRL_CLOTHES[checkClothes];
+		if(clothesNo >= 0) {
+			itemClothes = MonoSingleton<ImgDatas>.Instance.GIRL_CLOTHES[clothesNo];
 		} else {
 			itemClothes = null;
 		}
 		
-		if(checkAccessory >= 0) {
-			itemAccessory = MonoSingleton<ImgDatas>.Instance.GIRL_ACCESSORY[checkAccessory];
+		if(accessoryNo >= 0) {
+			itemAccessory = MonoSingleton<ImgDatas>.Instance.GIRL_ACCESSORY[accessoryNo];
 		} else {
 			itemAccessory = null;
 		}
 		
-		gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, itemHat, itemClothes, itemAccessory);
+		gObjSaebom.GetComponent<Saebom>().characterSetting(faceName, hairNo, itemClothes, itemAccessory);
 	}
 	
 	private void taroLookChange(string faceName) {
@@ -960,10 +960,10 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 	/// in OnEnable, and a repeat post only shows a notice.
 	/// </summary>
 	private void OnPostSuccess(){
-		int type = mEndingMenNo;
+		int endingMenNo = mEndingMenNo;
 		
 		//보상 하트 300개 & UI 버튼 없애기
-		string twitterPCKey = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.ENDING_TWITTER_POST, type).ToString();
+		string twitterPCKey = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.ENDING_TWITTER_POST, endingMenNo).ToString();
 		
 		if(!MonoSingleton<PlayerPrefsManager>.Instance.getPrefsBoolean(twitterPCKey)) {
 			// 300 hearts are credited, and the title bar is refreshed to show the new total.
@@ -972,9 +972,9 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 			
 			MonoSingleton<PlayerPrefsManager>.Instance.setPrefsBoolean(twitterPCKey, true);
 			
-			string str = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("[1a2e45]{0}{1}{2}[-]", Localization.Get("HEART"), 300, Localization.Get("GET_MENT")).ToString();
+			string popupStr = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("[1a2e45]{0}{1}{2}[-]", Localization.Get("HEART"), 300, Localization.Get("GET_MENT")).ToString();
 			
-			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", str);
+			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", popupStr);
 			
 			SetButtons();
 		} else {
@@ -996,43 +996,43 @@ public class Ending_Event : EventManagerSingleTone<Ending_Event> {
 	
 	void ScreenshotSaved( string path)
 	{
-		string str = string.Empty;
+		string popupStr = string.Empty;
 		// "DENIED" and "TIMEOUT" are the failure values. Any other string, including a file path,
 		// is treated as a successful save.
 		switch(path)
 		{
 		case "DENIED":
-			str = Localization.Get("ILLUST_SAVE_FAIL_LINES");
-			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", str);
+			popupStr = Localization.Get("ILLUST_SAVE_FAIL_LINES");
+			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", popupStr);
 			break;
 		case "TIMEOUT":
-			str = Localization.Get("ILLUST_SAVE_FAIL_LINES");
-			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", str);
+			popupStr = Localization.Get("ILLUST_SAVE_FAIL_LINES");
+			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", popupStr);
 			break;
 		default:
-			str = Localization.Get("ILLUST_SAVE_LINES");
-			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", str);
+			popupStr = Localization.Get("ILLUST_SAVE_LINES");
+			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", popupStr);
 			break;
 		}
 	}
 	
 	void ImageSaved( string path)
 	{
-		string str = string.Empty;
+		string popupStr = string.Empty;
 		// Shows the same notices as ScreenshotSaved, using the same failure values.
 		switch(path)
 		{
 		case "DENIED":
-			str = Localization.Get("ILLUST_SAVE_FAIL_LINES");
-			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", str);
+			popupStr = Localization.Get("ILLUST_SAVE_FAIL_LINES");
+			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", popupStr);
 			break;
 		case "TIMEOUT":
-			str = Localization.Get("ILLUST_SAVE_FAIL_LINES");
-			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", str);
+			popupStr = Localization.Get("ILLUST_SAVE_FAIL_LINES");
+			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", popupStr);
 			break;
 		default:
-			str = Localization.Get("ILLUST_SAVE_LINES");
-			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", str);
+			popupStr = Localization.Get("ILLUST_SAVE_LINES");
+			tallaDexSingleTone<Popup>.Instance.OpenPopUP("notice", popupStr);
 			break;
 		}
 	}

@@ -96,10 +96,10 @@ public class Home_Ending_Event : EventManager {
 		}else if("choice".Equals(gui.name)){
             // Uses the object currently faded in; null if "choice" arrives before any viewChoice
             // has run.
-            int tempValue = findMenNo(openObj.name);
+            int menNo = findMenNo(openObj.name);
 
-            MonoSingleton<PlayerPrefsManager>.Instance.setPrefsInt(MonoSingleton<PlayerPrefsManager>.Instance.ENDING_MEN, tempValue);
-            Ending_Event.mEndingMenNo = tempValue;
+            MonoSingleton<PlayerPrefsManager>.Instance.setPrefsInt(MonoSingleton<PlayerPrefsManager>.Instance.ENDING_MEN, menNo);
+            Ending_Event.mEndingMenNo = menNo;
             MonoSingleton<Main>.Instance.onNextScene(Main.SCENELIST.scene_ending, true, 0.5f);
         }
 	}
@@ -114,23 +114,23 @@ public class Home_Ending_Event : EventManager {
                 yield return StartCoroutine(fadeOut(openObj));
             }
 
-            GameObject tempObj = mChoiceGroupList[choiceNo];
+            GameObject choiceObj = mChoiceGroupList[choiceNo];
 
             // Falls back to 0 for names not listed, so ENDING_MENT[0] is shown.
-            int tempNo = 0;
-            if ("TaeRim".Equals(tempObj.name)){
-                tempNo = 0;
-            }else if ("YeongJo".Equals(tempObj.name)){
-                tempNo = 1;
-            }else if ("WooHa".Equals(tempObj.name)){
-                tempNo = 2;
-            }else if ("Taro".Equals(tempObj.name)){
-                tempNo = 3;
+            int mentIdx = 0;
+            if ("TaeRim".Equals(choiceObj.name)){
+                mentIdx = 0;
+            }else if ("YeongJo".Equals(choiceObj.name)){
+                mentIdx = 1;
+            }else if ("WooHa".Equals(choiceObj.name)){
+                mentIdx = 2;
+            }else if ("Taro".Equals(choiceObj.name)){
+                mentIdx = 3;
             }
 
-            yield return StartCoroutine(fadeIn(tempObj));
-            uLabelTalk.text = MonoSingleton<StringDatas>.Instance.ENDING_MENT[tempNo];
-            uLabelName.text = findMenName(tempObj.name);
+            yield return StartCoroutine(fadeIn(choiceObj));
+            uLabelTalk.text = MonoSingleton<StringDatas>.Instance.ENDING_MENT[mentIdx];
+            uLabelName.text = findMenName(choiceObj.name);
             gObjBtnGroup2.SetActive(true);
         }
 
@@ -163,45 +163,45 @@ public class Home_Ending_Event : EventManager {
 
     string findMenName(string objName){
 
-        string tempStr = string.Empty;
+        string menName = string.Empty;
 
         if ("TaeRim".Equals(objName)){
-            tempStr = Localization.Get("TEARIM");
+            menName = Localization.Get("TEARIM");
         }else if ("YeongJo".Equals(objName)){
-            tempStr = Localization.Get("YEONGJO");
+            menName = Localization.Get("YEONGJO");
         }else if ("WooHa".Equals(objName)){
-            tempStr = Localization.Get("UHA");
+            menName = Localization.Get("UHA");
         }else if ("Taro".Equals(objName)){
-            tempStr = Localization.Get("TARO");
+            menName = Localization.Get("TARO");
         }
-        return tempStr;
+        return menName;
     }
 
     int findMenNo(string objName)
     {
 
-        int tempNo_ = 0;
+        int menNo = 0;
 
         if ("TaeRim".Equals(objName))
         {
-            tempNo_ = 0;
+            menNo = 0;
         }
         else if ("YeongJo".Equals(objName))
         {
-            tempNo_ = 1;
+            menNo = 1;
         }
         else if ("WooHa".Equals(objName))
         {
-            tempNo_ = 2;
+            menNo = 2;
         }
         else if ("Taro".Equals(objName))
         {
             // Taro saves as 4, while viewChoice uses 3 for the same object; ENDING_MEN and
             // Ending_Event.mEndingMenNo receive this value, not the ENDING_MENT index.
-            tempNo_ = 4;
+            menNo = 4;
         }
 
-        return tempNo_;
+        return menNo;
     }
 
 }

@@ -171,8 +171,8 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 							// granted, and at most once per run. mReviewFlag is set on either
 							// button of the popup and is static, so it survives later scene loads.
 							if (!MonoSingleton<PlayerPrefsManager>.Instance.getPrefsBoolean(MonoSingleton<PlayerPrefsManager>.Instance.REVIEW_KEY) && !mReviewFlag) {
-								string str = Localization.Get("REVIEW_LINES");
-								tallaDexSingleTone<Popup>.Instance.OpenPopUP ("notice", str, reviewPopupCallBack, null, true);
+								string popupStr = Localization.Get("REVIEW_LINES");
+								tallaDexSingleTone<Popup>.Instance.OpenPopUP ("notice", popupStr, reviewPopupCallBack, null, true);
 							}
 						}else if (mEpisodeNo == 6 || mEpisodeNo == 11 || mEpisodeNo == 16) {
 							if (!MonoSingleton<PlayerPrefsManager>.Instance.getPrefsBoolean(MonoSingleton<PlayerPrefsManager>.Instance.MIDDLEAD_KEY + "_" + mEpisodeNo)) {
@@ -199,21 +199,21 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 	{
 		int episodeNo = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt (MonoSingleton<PlayerPrefsManager>.Instance.EPISODE_NO);
 		
-		int flagNo = 0; // 남자탭 인덱스
+		int menTabIdx = 0; // 남자탭 인덱스
 		int chkNo = 0; // 에피소드 인덱스
 		// Only episodes 4, 8 and 14 are mapped here. Any other episode falls back to tab index 0
 		// and DATE_ITEM_NO row 0.
 		switch (episodeNo) {
 		case 4:
-			flagNo = 0;
+			menTabIdx = 0;
 			chkNo = 0;
 			break;
 		case 8:
-			flagNo = 1;
+			menTabIdx = 1;
 			chkNo = 2;
 			break;	
 		case 14:
-			flagNo = 2;
+			menTabIdx = 2;
 			chkNo = 4;
 			break;	
 		}
@@ -248,13 +248,13 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 		gObjTipBalloon.SetActive (true);
 		gObjTab2.SetActive (false);
 		for (int ii = 0; ii < gObjMenSelectTab.Length; ii++) {
-			if (ii != flagNo) {
+			if (ii != menTabIdx) {
 				gObjMenSelectTab [ii].SetActive (false);	
 			}
 		}
 
-		// Tab numbers are 1-based, while flagNo is the 0-based index of the tab left visible.
-		mTabNo = flagNo + 1;
+		// Tab numbers are 1-based, while menTabIdx is the 0-based index of the tab left visible.
+		mTabNo = menTabIdx + 1;
 		setTabItemData (mTabNo);
 	}
 
@@ -288,9 +288,9 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 	}
 
 	// 메인 메뉴 열기.
-	private void openTab (bool flag)
+	private void openTab (bool firstTab)
 	{
-		if (flag) {
+		if (firstTab) {
 			tabs [0].Set (true);
 			tabs [1].Set (false);
 		} else {
@@ -353,13 +353,13 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 		else if ("Story".Equals(gui.name)) {
 			// 19번 에피소트 이상시는, 엔딩화면
 			if(mEpisodeNo >= 19){
-				int main_endingFlag = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(MonoSingleton<PlayerPrefsManager>.Instance.ENDING_MEN);
+				int endingMenNo = MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(MonoSingleton<PlayerPrefsManager>.Instance.ENDING_MEN);
 				// A negative or never-written ENDING_MEN means no ending man has been chosen yet, so
 				// the in-scene ending panel opens instead.
-				if(main_endingFlag < 0 || !PlayerPrefs.HasKey(MonoSingleton<PlayerPrefsManager>.Instance.ENDING_MEN)){
+				if(endingMenNo < 0 || !PlayerPrefs.HasKey(MonoSingleton<PlayerPrefsManager>.Instance.ENDING_MEN)){
 					StartCoroutine(onOffPanel(1));
 				}else{
-					Ending_Event.mEndingMenNo = main_endingFlag;
+					Ending_Event.mEndingMenNo = endingMenNo;
 					MonoSingleton<Main>.Instance.onNextScene(Main.SCENELIST.scene_ending);
 				}
 			} else {
@@ -542,9 +542,9 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 	}
 
 	// 패널 on.off
-	public IEnumerator onOffPanel(int param){
+	public IEnumerator onOffPanel(int panelNo){
 		// home 화면 켜기
-		if (param == 0) {
+		if (panelNo == 0) {
 			StartCoroutine(MonoSingleton<Main>.Instance.titleBarOnOff(true));
 
 			yield return StartCoroutine (MonoSingleton<Main>.Instance.onFadeIn (null));
@@ -555,7 +555,7 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 			yield return StartCoroutine (MonoSingleton<Main>.Instance.onFadeOut (null));
 		}
 		// 엔딩 화면 켜기
-		else if (param == 1) {
+		else if (panelNo == 1) {
 			StartCoroutine(MonoSingleton<Main>.Instance.titleBarOnOff(false));
 
 			yield return StartCoroutine (MonoSingleton<Main>.Instance.onFadeIn (null));
@@ -605,10 +605,10 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 	/// <param name="selectNo">Select no.</param>
 	private void setTabItemData (int selectNo)
 	{
-		var boxPath = "character_hair";
+		var hairPath = "character_hair";
 		var clothPath = "character_clothes";
 		var accPath = "character_acc";
-		var bgPath = "character_pack";
+		var packPath = "character_pack";
 
 		// tabItems is expected to hold four rows: hair, clothes, accessory and set, in that order.
 		// The set row (i == 3) has no ownership or worn state, so only its sprite, name and price
@@ -617,7 +617,7 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 			string path = string.Empty;
 			switch (i) {
 			case 0:
-				path = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", boxPath, selectNo).ToString();
+				path = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", hairPath, selectNo).ToString();
 				break;
 			case 1:
 				path = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", clothPath, selectNo).ToString();
@@ -626,7 +626,7 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 				path = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", accPath, selectNo).ToString();
 				break;
 			case 3:
-				path = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", bgPath, selectNo).ToString();
+				path = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", packPath, selectNo).ToString();
 				break;
 			}
 
@@ -691,15 +691,15 @@ public class Home_Event : EventManagerSingleTone<Home_Event> {
 	/// <summary>
 	/// Views the item on off.
 	/// </summary>
-	/// <param name="obj">Object.</param>
+	/// <param name="itemRow">Object.</param>
 	/// <param name="buyFlag">If set to <c>true</c> buy flag.</param>
 	/// <param name="putOnFlag">If set to <c>true</c> put on flag.</param>
 	/// <param name="stripFlag">If set to <c>true</c> strip flag.</param>
-	private void viewItemOnOff (GameObject obj, bool buyFlag, bool putOnFlag, bool stripFlag)
+	private void viewItemOnOff (GameObject itemRow, bool buyFlag, bool putOnFlag, bool stripFlag)
 	{
-		obj.transform.FindChild ("btn").FindChild ("buy").gameObject.SetActive (buyFlag);
-		obj.transform.FindChild ("btn").FindChild ("put_on").gameObject.SetActive (putOnFlag);
-		obj.transform.FindChild ("btn").FindChild ("strip").gameObject.SetActive (stripFlag);
+		itemRow.transform.FindChild ("btn").FindChild ("buy").gameObject.SetActive (buyFlag);
+		itemRow.transform.FindChild ("btn").FindChild ("put_on").gameObject.SetActive (putOnFlag);
+		itemRow.transform.FindChild ("btn").FindChild ("strip").gameObject.SetActive (stripFlag);
 	}
 
 

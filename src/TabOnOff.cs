@@ -14,11 +14,11 @@ public class TabOnOff: EventManager
 		}		
     }
 	
-	private void onOffCollider(bool flag)
+	private void onOffCollider(bool isEnabled)
 	{
 		for(int i =0;i<colliders.Length;i++)
 		{
-			colliders[i].enabled = flag;
+			colliders[i].enabled = isEnabled;
 		}
 	}
 	

@@ -28,10 +28,10 @@ public class CameraShake:MonoBehaviour
 	//카메라를 흔들리게 만든다.
 	IEnumerator CameraShakeProcess(float shakeTime, float shakeSense)
 	{
-		float deltaTime = 0;
-		while(deltaTime < shakeTime)
+		float elapsedTime = 0;
+		while(elapsedTime < shakeTime)
 		{
-			deltaTime += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 			
 			Vector3 pos = Vector3.zero;
 			pos.x = Random.Range(-shakeSense, shakeSense);

@@ -16,14 +16,12 @@ public class ResourceManager : MonoSingleton<ResourceManager> {
 	/// </summary>
 	public Sprite GetSpriteRes(string folder, string spriteName){
 		string path = Strings.Instance.sbBuilder().AppendFormat("{0}/{1}",folder,spriteName).ToString();
-		Sprite resource = Resources.Load<Sprite>(path);
-		return resource;
+		return Resources.Load<Sprite>(path);
 	}
 	
 	public GameObject GetPrefabRes(string folder, string prefabName){
 		string path = Strings.Instance.sbBuilder().AppendFormat("{0}/{1}",folder,prefabName).ToString();
-		GameObject resource = Resources.Load<GameObject>(path);
-		return resource;
+		return Resources.Load<GameObject>(path);
 	}
 
 	public void Load(string subfolder) {

@@ -100,20 +100,20 @@ public class SpecialPackageMng : EventManager {
 
         for (int i = 0; i < 3; i++)
         {
-            string strGroupName = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.GIRL_ITEM_ON, i).ToString();
-            int itemData = PlayerPrefsManager.Instance.getPrefsInt(strGroupName);
+            string onKeyName = Strings.Instance.sbBuilder().AppendFormat("{0}_{1}", PlayerPrefsManager.Instance.GIRL_ITEM_ON, i).ToString();
+            int itemNo = PlayerPrefsManager.Instance.getPrefsInt(onKeyName);
             // Item numbers 1/4/7, 2/5/8 and 3/6/9 are three sets; 21 to 23 are the special package
             // items.
-            switch (itemData)
+            switch (itemNo)
             {
                 case 1:
                 case 4:
                 case 7:
-                    if (itemData == 1) {
+                    if (itemNo == 1) {
                         _idx = 0;
-                    } else if (itemData == 4) {
+                    } else if (itemNo == 4) {
                         _idx = 1;
-                    } else if (itemData == 7) {
+                    } else if (itemNo == 7) {
                         _idx = 2;
                     }
                     break;
@@ -121,11 +121,11 @@ public class SpecialPackageMng : EventManager {
                 case 2:
                 case 5:
                 case 8:
-                    if (itemData == 2) {
+                    if (itemNo == 2) {
                         _cIdx = 1;
-                    } else if (itemData == 5) {
+                    } else if (itemNo == 5) {
                         _cIdx = 2;
-                    } else if (itemData == 8) {
+                    } else if (itemNo == 8) {
                         _cIdx = 3;
                     }
                     break;
@@ -133,11 +133,11 @@ public class SpecialPackageMng : EventManager {
                 case 3:
                 case 6:
                 case 9:
-                    if (itemData == 3) {
+                    if (itemNo == 3) {
                         _aIdx = 0;
-                    } else if (itemData == 6) {
+                    } else if (itemNo == 6) {
                         _aIdx = 1;
-                    } else if (itemData == 9) {
+                    } else if (itemNo == 9) {
                         _aIdx = 2;
                     }
                     break;
@@ -197,8 +197,7 @@ public class SpecialPackageMng : EventManager {
 
         int charmValue = PlayerPrefsManager.Instance.getPrefsInt(PlayerPrefsManager.Instance.LOOK_CHARM_SCORE);
         // Charm is scaled against 300; for example 150 charm gives a slider value of 0.5.
-        float value = (float)charmValue / 300f * 100f / 100.0f;
-        tallaDexSingleTone<Home_Event>.Instance.uSliderCharm.value = value;
+        tallaDexSingleTone<Home_Event>.Instance.uSliderCharm.value = (float)charmValue / 300f * 100f / 100.0f;
     }
 
     /// <summary>

@@ -64,8 +64,8 @@ public class SpecialPackageWindow : SpecialPackageMng
                 // make the index below throw.
                 int equip = GetItemType(gui.transform.parent.gameObject.name);
                 // Row 3 of GIRL_ITEM_NO holds the item number per slot, stored as text.
-                int itemCount = int.Parse(MonoSingleton<Strings>.Instance.GIRL_ITEM_NO[3][equip]);
-                EquipItem(equip, itemCount, true);
+                int itemNo = int.Parse(MonoSingleton<Strings>.Instance.GIRL_ITEM_NO[3][equip]);
+                EquipItem(equip, itemNo, true);
                 break;
             case "strip":
                 MonoSingleton<Main>.Instance.playSingleffect("e_button");
@@ -88,13 +88,13 @@ public class SpecialPackageWindow : SpecialPackageMng
         // Loop count comes from the enum, so btnObjs needs one object per equipType member.
         for (int i = 0; i < System.Enum.GetValues(typeof(equipType)).Length; i++)
         {
-            int itemCount = int.Parse(MonoSingleton<Strings>.Instance.GIRL_ITEM_NO[3][i]);
-            string keyName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}_{2}", MonoSingleton<PlayerPrefsManager>.Instance.GIRL_ITEM, i, itemCount).ToString();
+            int itemNo = int.Parse(MonoSingleton<Strings>.Instance.GIRL_ITEM_NO[3][i]);
+            string keyName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}_{2}", MonoSingleton<PlayerPrefsManager>.Instance.GIRL_ITEM, i, itemNo).ToString();
             if (MonoSingleton<PlayerPrefsManager>.Instance.getPrefsBoolean(keyName))
             {
                 string onKeyName = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.GIRL_ITEM_ON, i).ToString();
                 // Worn means strip is offered; owned but not worn means equip is offered.
-                if (itemCount == MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(onKeyName))
+                if (itemNo == MonoSingleton<PlayerPrefsManager>.Instance.getPrefsInt(onKeyName))
                 {
                     BtnSetActive(btnName.strip, (equipType)i);
                 }
@@ -111,7 +111,6 @@ public class SpecialPackageWindow : SpecialPackageMng
     }
     void BtnSetActive(btnName _btnName, equipType _equipType)
     {
-        string _btnNameString = _btnName.ToString();
         GameObject btnObj = GetEquipTypeBtnObj(_equipType);
         // Every other child is hidden, so only the named button stays visible.
         for (int i = 0; i < btnObj.transform.childCount; i++)

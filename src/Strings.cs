@@ -48,7 +48,6 @@ public class Strings : MonoSingleton<Strings>
 
 	public StringBuilder sbBuilder()
 	{
-		StringBuilder sb = new StringBuilder();
-		return sb;
+		return new StringBuilder();
 	}
 }

@@ -41,9 +41,9 @@ public class TwitterManager : MonoBehaviour {
         SA_Singleton<SPTwitter>.Instance.OnPostingCompleteAction += OnTwitterPost;
     }
 
-    void OnTwitterInit(TWResult obj) {
+    void OnTwitterInit(TWResult res) {
         mIsPostingFlag = false;
-        if(obj.IsSucceeded){
+        if(res.IsSucceeded){
             Debug.Log("Twitter Init");
         }else{
             Debug.Log("Twitter Init Fail");

@@ -216,10 +216,9 @@ public class TwitterToItemBuy : EventManager
 
     private void OnPostSuccess()
     {
-        string itemName = mItemName;
         // The key joins the post prefix and the item name with "_", so each item name is rewarded
         // at most once, whatever its type.
-        string key = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.DRESS_TWITTER_POST, itemName).ToString();
+        string key = MonoSingleton<Strings>.Instance.sbBuilder().AppendFormat("{0}_{1}", MonoSingleton<PlayerPrefsManager>.Instance.DRESS_TWITTER_POST, mItemName).ToString();
 
         if (!MonoSingleton<PlayerPrefsManager>.Instance.getPrefsBoolean(key))
         {

@@ -136,22 +136,19 @@ public class Util : MonoBehaviour {
 	// 포지션의 x 값만 set
 	public static void SetX(ref Transform transform, float x)
 	{
-		Vector3 tempVector = new Vector3(x, transform.position.y, transform.position.z);
-		transform.position = tempVector;
+		transform.position = new Vector3(x, transform.position.y, transform.position.z);
 	}
 
 	// 포지션의 y 값만 set
 	public static void SetY(ref Transform transform, float y)
 	{
-		Vector3 tempVector = new Vector3(transform.position.x, y, transform.position.z);
-		transform.position = tempVector;
+		transform.position = new Vector3(transform.position.x, y, transform.position.z);
 	}
 
 	// 포지션의 z 값만 set
 	public static void SetZ(ref Transform transform, float z)
 	{
-		Vector3 tempVector = new Vector3(transform.position.x, transform.position.y, z);
-		transform.position = tempVector;
+		transform.position = new Vector3(transform.position.x, transform.position.y, z);
 	}
 
 	static public T GetSafeComponent<T>(GameObject obj) where T : MonoBehaviour

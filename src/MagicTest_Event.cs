@@ -1080,7 +1080,7 @@ public class MagicTest_Event : EventManager
     public void storyEnd()
     {
         // The first call decides the result; the second call, made after the result dialog has
-        // finished, saves lerpFactor and pays out.
+        // finished, saves progress and pays out.
         if (mMagicTestSuccessFailFlag == false)
         {
             mStartFlag = false;

@@ -394,7 +394,7 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
         // ani 0, 1 and 3 do nothing here; 2 shakes the camera, 4 fades the character in, and 5 and
         // 6 slide it left or right.
         if(story_data.ani >= 0){
-            GameObject charObj = findCharacter(story_data);
+            GameObject character = findCharacter(story_data);
 
             switch(story_data.ani){
                 case 0 : yield break;
@@ -402,19 +402,19 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
                 case 2 : mCameraShake.PlayCameraShake(); yield break;
                 case 3 : yield break;
                 case 4 : //나타남..
-                    if(charObj != null){
-                        yield return StartCoroutine(fadeIn(charObj));
+                    if(character != null){
+                        yield return StartCoroutine(fadeIn(character));
                     }
                     yield break;
                 case 5 :
-                    if(charObj != null){
-                        yield return StartCoroutine(CharacterMove(charObj, mVecLeft));     
+                    if(character != null){
+                        yield return StartCoroutine(CharacterMove(character, mVecLeft));     
                     }
                     yield break;
 
                 case 6 :
-                    if(charObj != null){
-                        yield return StartCoroutine(CharacterMove(charObj, mVecRight));     
+                    if(character != null){
+                        yield return StartCoroutine(CharacterMove(character, mVecRight));     
                     }
                     yield break;
             }
@@ -455,9 +455,9 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
 
     public void setCharacter(DialogTable story_data) {
         defaultCharacterOff();
-        GameObject charObj = findCharacter(story_data);
+        GameObject character = findCharacter(story_data);
 
-        if(charObj != null){
+        if(character != null){
             // ani 5 and 6 leave the position to CharacterMove so the slide starts from where the
             // character already stands.
             if(story_data.ani != 5 && story_data.ani != 6){
@@ -465,24 +465,24 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
                     Vector3 vec = new Vector3(0f, 0f, 0f);
                     vec = setSaebomChrPos(story_data.chrPos);
                     
-                    charObj.transform.localPosition = vec;
+                    character.transform.localPosition = vec;
                 }
                 else{
                     Vector3 vec = new Vector3(0f, 0f, 0f);
                     vec = setChrPos(story_data.chrPos);
 
-                    if("Taro".Equals(charObj.name)){
-                        charObj.transform.FindChild("Taro").localPosition = vec;    
+                    if("Taro".Equals(character.name)){
+                        character.transform.FindChild("Taro").localPosition = vec;    
                     }
                     else{
-                        charObj.transform.localPosition = vec;    
+                        character.transform.localPosition = vec;    
                     }  
                 }
             }
         }
         
         string spriteName = story_data.face_0;
-        if(charObj != null){
+        if(character != null){
             if(!string.Empty.Equals(story_data.character) && !Localization.Get("SAEBOM_CHILD").Equals(story_data.character)){
                 if(Localization.Get("HATAERIM").Equals(story_data.character)
                     || Localization.Get("SEOYEONGJO").Equals(story_data.character)
@@ -493,24 +493,24 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
                     string[] spriteNameParts = spriteName.Split(new char[]{'_'});
                     int idx = int.Parse(spriteNameParts[1]);
                     if(idx == 1){
-                        charObj.transform.FindChild("face").gameObject.SetActive(false);
-                        charObj.transform.FindChild("face_ani").gameObject.SetActive(true);
+                        character.transform.FindChild("face").gameObject.SetActive(false);
+                        character.transform.FindChild("face_ani").gameObject.SetActive(true);
                     }
                     else{
-                        charObj.transform.FindChild("face").gameObject.SetActive(true);
-                        charObj.transform.FindChild("face_ani").gameObject.SetActive(false);
-                        charObj.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
+                        character.transform.FindChild("face").gameObject.SetActive(true);
+                        character.transform.FindChild("face_ani").gameObject.SetActive(false);
+                        character.transform.FindChild("face").GetComponent<UISprite>().spriteName = spriteName;
                     }
                 }
                 else if(Localization.Get("TARO").Equals(story_data.character)){
                     gObjTaro.transform.FindChild("Taro").GetComponent<Taro>().characterSetting(spriteName, null);
                 }
                 else{
-                    charObj.GetComponent<UISprite>().spriteName = spriteName;     
+                    character.GetComponent<UISprite>().spriteName = spriteName;     
                 }
             }
 
-            charObj.SetActive(true);
+            character.SetActive(true);
         }
     }
 
@@ -518,23 +518,23 @@ public class Prologue_Event : EventManagerSingleTone<Prologue_Event> {
     /// Returns null for an empty or unknown name, so narration rows show no character.
     /// </summary>
     private GameObject findCharacter(DialogTable story_data){
-        GameObject charObj = null;
+        GameObject character = null;
         if(!string.Empty.Equals(story_data.character)){
             if(Localization.Get("SAEBOM_CHILD").Equals(story_data.character)){
-                charObj = gObjSaebom;
+                character = gObjSaebom;
             }
             // 1 : 하태림 2 : 서영조 3 : 이유하
             else if(Localization.Get("HATAERIM").Equals(story_data.character)
                 ||Localization.Get("SEOYEONGJO").Equals(story_data.character)
                 ||Localization.Get("LEEUHA").Equals(story_data.character)            
             ){
-                charObj = findMenObject(story_data.character);
+                character = findMenObject(story_data.character);
             }
             else if(Localization.Get("TARO").Equals(story_data.character)){
-                charObj = gObjTaro;
+                character = gObjTaro;
             }
         }
-        return charObj;
+        return character;
     }
 
     private GameObject findMenObject(string characterName){
